@@ -551,13 +551,13 @@ namespace Cymemex
 
         #region XML操作封装
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string Xtxt(string C)
+        public static string Xtxt(this string C)
         {
             if (C == null || C == "") return "";
             return SecurityElement.Escape(C);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static T AttrVal<T>(XmlNode Node,string N)
+        public static T AttrVal<T>(this XmlNode Node,string N)
         {
             if (Node == null) return default(T);
             var attr = Node.Attributes[N];
@@ -936,7 +936,7 @@ namespace Cymemex
 
         #region Lisp用的颜色系统
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string LispColor(Color3ub C)
+        public static string LispColor(this Color3ub C)
         {
             if (C.R == 255 && C.G == 255 && C.B == 255) return "nil";
             return "(quad:Colorview " + ColorTo16(C).ToString() + ")";

@@ -126,7 +126,7 @@ namespace Cymemex
         {
             for (int n = 0; n < Doc.Selections.Count; ++n)
             {
-                Doc.Selections[n].Move(x, y);
+                Doc.Selections[n].Move(x, y, 0);
             }
             Doc.Record_L_Add(new Recovery(Doc,
                 Doc.Selections,
@@ -180,6 +180,8 @@ namespace Cymemex
 
     public class CatchEndPoint : CatchPt
     {
+        public CatchEndPoint(Point2D pt) : base(pt, "端点") { }
+
         public override void Draw(double z)
         {
             double H = 5 * z;
@@ -201,6 +203,8 @@ namespace Cymemex
     }
     public class CatchLatelyPoint : CatchPt
     {
+        public CatchLatelyPoint(Point2D pt) : base(pt, "最近点") { }
+
         public override void Draw(double z)
         {
             double H = 5 * z;
@@ -231,6 +235,8 @@ namespace Cymemex
     }
     public class CatchMidpoint : CatchPt
     {
+        public CatchMidpoint(double x, double y) : base(x, y, "中点") { }
+
         public override void Draw(double z)
         {
             double H = 5 * z;
@@ -250,6 +256,8 @@ namespace Cymemex
     }
     public class CatchIntersection : CatchPt
     {
+        public CatchIntersection(Point2D pt) : base(pt, "交点") { }
+
         public override void Draw(double z)
         {
             double H = 6 * z;
@@ -275,6 +283,8 @@ namespace Cymemex
     }
     public class CatchVertical : CatchPt
     {
+        public CatchVertical(Point2D pt) : base(pt, "垂足") { }
+
         public override void Draw(double z)
         {
             double H = 6 * z;

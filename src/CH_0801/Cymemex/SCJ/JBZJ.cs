@@ -8,6 +8,11 @@ namespace Cymemex
         public JB JB;
         public float ZJ;
 
+        /// <summary>
+        /// 空筋号
+        /// </summary>
+        public static readonly JBZJ Y = new JBZJ((string)null);
+
         public JBZJ(string v)
         {
             if (v != null)

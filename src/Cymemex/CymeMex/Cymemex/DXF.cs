@@ -56,6 +56,15 @@ namespace Cymemex
                             value = new DXF.LayerD("", "");
                             continue;
                         }
+                        if (text3 == "ENDTAB")
+                        {
+                            if (text != "" && !Layers.ContainsKey(text))
+                            {
+                                Layers.Add(text, value);
+                            }
+                            text = "";
+                            continue;
+                        }
                         if (text != "")
                         {
                             string text4;
@@ -83,10 +92,6 @@ namespace Cymemex
                     {
                         continue;
                     }
-                    if (text3 == eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2438))
-                    {
-                        break;
-                    }
                     if (text2 == eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2454))
                     {
                         if (dictionary != null)
@@ -95,6 +100,10 @@ namespace Cymemex
                             list.Add(dictionary);
                         }
                         dictionary = new Dictionary<string, string>();
+                    }
+                    if (text3 == eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2438))
+                    {
+                        break;
                     }
                     if (dictionary.ContainsKey(text2))
                     {
@@ -434,7 +443,7 @@ namespace Cymemex
         public static byte[] TrueColor(string value)
         {
             int value2 = int.Parse(value);
-            return System.BitConverter.GetBytes(value2);
+            return new byte[] { (byte)(value2 >> 16), (byte)(value2 >> 8), (byte)value2 };
         }
     }
 }
