@@ -9,7 +9,7 @@ namespace Cymemex
     /// <summary>
     /// 图纸文档及其 OpenGL 画布
     /// </summary>
-    public class Drawing : UserControl
+    public partial class Drawing : UserControl
     {
         public List<Entity> Entities = new List<Entity>();     // 图纸实体
         public List<Entity> Selections = new List<Entity>();   // 选择集

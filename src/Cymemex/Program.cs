@@ -13,7 +13,9 @@ namespace Cymemex
         {
             SHX.OpenFontFile(Application.StartupPath);
             Application.EnableVisualStyles();
-            Application.Run(new MainForm());
+            MainForm f = new MainForm();
+            if (args.Length > 0) f.Shown += (s, e) => f.Run("OPEN " + args[0]);
+            Application.Run(f);
         }
     }
 }

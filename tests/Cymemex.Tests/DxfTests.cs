@@ -6,9 +6,9 @@ using Xunit;
 
 public class DxfTests
 {
-    static string Write(params string[] pairs)
+    internal static string Write(params string[] pairs)
     {
-        string f = Path.GetTempFileName();
+        string f = Path.GetTempFileName() + ".dxf";
         File.WriteAllLines(f, pairs);
         return f;
     }
