@@ -251,7 +251,7 @@ namespace Cymemex
                 for (; j >= 0; j--)
                 {
                     var p1 = tmp.Rotation(StartPoint, -ds[0], ds[1]);
-                    var p2 = ps[j].Rotation(EndPoint, -ds[0], ds[1]);
+                    var p2 = ps[j].Rotation(StartPoint, -ds[0], ds[1]);
                     if (p1.X < p2.X) ps[j + 1] = ps[j];
                     else break;
                 }

@@ -161,6 +161,17 @@ public class DrawingTests
     }
 
     [Fact]
+    public void PointIsDrawnAroundItsPlace()
+    {
+        using (MainForm f = Ui.Show())
+        {
+            f.Doc.Add(new DBPoint(300, 200, 20) { Color = Color3ub.White });
+            Assert.True(Ui.Lit(f.Doc, 320, 200));
+            Assert.False(Ui.Lit(f.Doc, 20, 0));
+        }
+    }
+
+    [Fact]
     public void KeyCodeToStrGivesLettersAndNamesEnter()
     {
         Assert.Equal("A", ZAN.KeyCodeToStr(Keys.A));

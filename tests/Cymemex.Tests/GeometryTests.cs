@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Cymemex;
 using Xunit;
 
@@ -36,5 +38,13 @@ public class GeometryTests
         Assert.Equal(Math.PI, RLibrary.Angle(new Line2D(0, 0, -5, 0)), 9);
         Assert.Equal(1.5 * Math.PI, RLibrary.Angle(new Line2D(0, 0, 0, -5)), 9);
         Assert.Equal(1.75 * Math.PI, RLibrary.Angle(new Line2D(0, 0, 5, -5)), 9);
+    }
+
+    [Fact]
+    public void OrderBySortsAlongASlantedLine()
+    {
+        List<Point2D> ps = new List<Point2D> { new Point2D(2, 2), new Point2D(1, 1), new Point2D(8, 8), new Point2D(5, 5) };
+        new Line2D(0, 0, 10, 10).OrderBy(ps);
+        Assert.Equal(new[] { 1.0, 2, 5, 8 }, ps.Select(p => p.X));
     }
 }

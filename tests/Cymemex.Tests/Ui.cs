@@ -1,5 +1,6 @@
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Cymemex;
 
@@ -8,6 +9,22 @@ using Cymemex;
 /// </summary>
 static class Ui
 {
+    [DllImport("libGL.so.1")] static extern void glReadBuffer(uint mode);
+    [DllImport("libGL.so.1")] static extern void glReadPixels(int x, int y, int w, int h, uint format, uint type, byte[] data);
+
+    /// <summary>
+    /// Whether the shown canvas has a lit pixel within a pixel of (x, y), counted from its bottom left.
+    /// </summary>
+    public static bool Lit(Drawing d, int x, int y)
+    {
+        d.DPaint();
+        byte[] rgb = new byte[3 * 3 * 3];
+        glReadBuffer(0x0405);                       // GL_BACK: Mesa keeps it after the swap
+        glReadPixels(x - 1, y - 1, 3, 3, 0x1907, 0x1401, rgb);  // GL_RGB, GL_UNSIGNED_BYTE
+        foreach (byte b in rgb) if (b != 0) return true;
+        return false;
+    }
+
     public static MainForm Show()
     {
         MainForm f = new MainForm();

@@ -53,10 +53,10 @@ namespace Cymemex
 
         public static Color3ub AliceBlue { get { return new Color3ub(0xF0F8FFL); } }
         public static Color3ub AntiqueWhite { get { return new Color3ub(0xFAEBD7L); } }
-        public static Color3ub Aquamarine { get { return new Color3ub(0x7FFFAAL); } }
+        public static Color3ub Aquamarine { get { return new Color3ub(0x7FFFD4L); } }
         public static Color3ub Aqua { get { return new Color3ub(0x00FFFFL); } }
         public static Color3ub Azure { get { return new Color3ub(0xF0FFFFL); } }
-        public static Color3ub Beige { get { return new Color3ub(0x6B8E23L); } }
+        public static Color3ub Beige { get { return new Color3ub(0xF5F5DCL); } }
         public static Color3ub Bisque { get { return new Color3ub(0xFFE4C4L); } }
         public static Color3ub Black { get { return new Color3ub(0x000000L); } }
         public static Color3ub BlanchedAlmond { get { return new Color3ub(0xFFEBCDL); } }
@@ -114,7 +114,7 @@ namespace Cymemex
         public static Color3ub LemonChiffon { get { return new Color3ub(0xFFFACDL); } }
         public static Color3ub LightBlue { get { return new Color3ub(0xADD8E6L); } }
         public static Color3ub LightCoral { get { return new Color3ub(0xF08080L); } }
-        public static Color3ub LightCyan { get { return new Color3ub(0xE1FFFFL); } }
+        public static Color3ub LightCyan { get { return new Color3ub(0xE0FFFFL); } }
         public static Color3ub LightGoldenrodYellow { get { return new Color3ub(0xFAFAD2L); } }
         public static Color3ub LightGreen { get { return new Color3ub(0x90EE90L); } }
         public static Color3ub LightGray { get { return new Color3ub(0xD3D3D3L); } }
@@ -130,24 +130,24 @@ namespace Cymemex
         public static Color3ub Linen { get { return new Color3ub(0xFAF0E6L); } }
         public static Color3ub Magenta { get { return new Color3ub(0xFF00FFL); } }
         public static Color3ub Maroon { get { return new Color3ub(0x800000L); } }
-        public static Color3ub MediumAquamarine { get { return new Color3ub(0x00FA9AL); } }
+        public static Color3ub MediumAquamarine { get { return new Color3ub(0x66CDAAL); } }
         public static Color3ub MediumBlue { get { return new Color3ub(0x0000CDL); } }
         public static Color3ub MediumOrchid { get { return new Color3ub(0xBA55D3L); } }
         public static Color3ub MediumPurple { get { return new Color3ub(0x9370DBL); } }
         public static Color3ub MediumSeaGreen { get { return new Color3ub(0x3CB371L); } }
         public static Color3ub MediumSlateBlue { get { return new Color3ub(0x7B68EEL); } }
-        public static Color3ub MediumSpringGreen { get { return new Color3ub(0xF5FFFAL); } }
+        public static Color3ub MediumSpringGreen { get { return new Color3ub(0x00FA9AL); } }
         public static Color3ub MediumTurquoise { get { return new Color3ub(0x48D1CCL); } }
         public static Color3ub MediumVioletRed { get { return new Color3ub(0xC71585L); } }
         public static Color3ub MidnightBlue { get { return new Color3ub(0x191970L); } }
-        public static Color3ub MintCream { get { return new Color3ub(0x00FF7FL); } }
+        public static Color3ub MintCream { get { return new Color3ub(0xF5FFFAL); } }
         public static Color3ub MistyRose { get { return new Color3ub(0xFFE4E1L); } }
         public static Color3ub Moccasin { get { return new Color3ub(0xFFE4B5L); } }
         public static Color3ub NavajoWhite { get { return new Color3ub(0xFFDEADL); } }
         public static Color3ub Navy { get { return new Color3ub(0x000080L); } }
         public static Color3ub OldLace { get { return new Color3ub(0xFDF5E6L); } }
         public static Color3ub Olive { get { return new Color3ub(0x808000L); } }
-        public static Color3ub OliveDrab { get { return new Color3ub(0x556B2FL); } }
+        public static Color3ub OliveDrab { get { return new Color3ub(0x6B8E23L); } }
         public static Color3ub Orange { get { return new Color3ub(0xFFA500L); } }
         public static Color3ub OrangeRed { get { return new Color3ub(0xFF4500L); } }
         public static Color3ub Orchid { get { return new Color3ub(0xDA70D6L); } }
@@ -176,7 +176,7 @@ namespace Cymemex
         public static Color3ub SlateBlue { get { return new Color3ub(0x6A5ACDL); } }
         public static Color3ub SlateGray { get { return new Color3ub(0x708090L); } }
         public static Color3ub Snow { get { return new Color3ub(0xFFFAFAL); } }
-        public static Color3ub SpringGreen { get { return new Color3ub(0x3CB371L); } }
+        public static Color3ub SpringGreen { get { return new Color3ub(0x00FF7FL); } }
         public static Color3ub SteelBlue { get { return new Color3ub(0x4682B4L); } }
         public static Color3ub Tan { get { return new Color3ub(0xD2B48CL); } }
         public static Color3ub Teal { get { return new Color3ub(0x008080L); } }

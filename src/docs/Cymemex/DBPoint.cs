@@ -148,7 +148,7 @@ namespace Cymemex
                 else VGL.glBegin(VGL.GL_TRIANGLE_FAN);
                 for (int i = 0; i <= face; i++)
                 {
-                    VGL.glVertex2d(R * Math.Cos(ag * i), R * Math.Sin(ag * i)); //draws line/point by angle
+                    VGL.glVertex2d(X + R * Math.Cos(ag * i), Y + R * Math.Sin(ag * i)); //draws line/point by angle
                 }
             }
             else
@@ -168,10 +168,10 @@ namespace Cymemex
                         VGL.glVertex2d(x1, y1);
                     }
 
-                    x1 = R * Math.Cos(ag * i);
-                    y1 = R * Math.Sin(ag * i); //draws line/point by angle
-                    x2 = iR * Math.Cos(ag * i);
-                    y2 = iR * Math.Sin(ag * i); //draws line/point by angle
+                    x1 = X + R * Math.Cos(ag * i);
+                    y1 = Y + R * Math.Sin(ag * i); //draws line/point by angle
+                    x2 = X + iR * Math.Cos(ag * i);
+                    y2 = Y + iR * Math.Sin(ag * i); //draws line/point by angle
 
                     if (i > 0)
                     {
