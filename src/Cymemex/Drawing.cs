@@ -107,10 +107,18 @@ namespace Cymemex
             Entities.Remove(e);
             Selections.Remove(e);
             e.isSelected = false;
-            Pinchs.Clear();
-            foreach (Entity s in Selections) s.GetPinch(Pinchs);
+            ResetPinch();
             if (Context != null) VGL.glDeleteLists(e.DrawID, 1);
             e.Document = null;
+        }
+
+        /// <summary>
+        /// 按选择集重建夹点
+        /// </summary>
+        public void ResetPinch()
+        {
+            Pinchs.Clear();
+            foreach (Entity s in Selections) s.GetPinch(Pinchs);
         }
         #endregion
 
@@ -303,8 +311,7 @@ namespace Cymemex
                 TakenPinch.Move(TakenPinch);
                 TakenPinch = null;
                 SangPoint = null;
-                Pinchs.Clear();
-                foreach (Entity s in Selections) s.GetPinch(Pinchs);
+                ResetPinch();
             }
             else if ((TakenPinch = Pinchs.FirstOrDefault(p => PickBox().Intersection(p.Point))) == null)
             {
@@ -351,13 +358,21 @@ namespace Cymemex
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
             if (keyData != Keys.Escape) return base.ProcessCmdKey(ref msg, keyData);
+            Escape();
+            return true;
+        }
+
+        /// <summary>
+        /// Esc: 结束工具, 清除选择集与夹点
+        /// </summary>
+        public void Escape()
+        {
             Tool = null;
             foreach (Entity e in Selections) e.isSelected = false;
             Selections.Clear();
             Pinchs.Clear();
             TakenPinch = null;
             DPaint();
-            return true;
         }
         #endregion
 
@@ -365,6 +380,7 @@ namespace Cymemex
         public void Record_L_Add(Recovery r)
         {
             Records.Add(r);
+            ResetPinch();
         }
 
         /// <summary>

@@ -17,6 +17,7 @@ namespace Cymemex
         /// </summary>
         public void Open(string file)
         {
+            if (!File.Exists(file)) throw new FileNotFoundException("找不到文件: " + file, file);
             string ext = Path.GetExtension(file).ToLower();
             List<Entity> es = ext == ".dxf" ? ReadDXF(file) : ext == ".xml" ? ReadXML(file) : ReadFile(file);
             foreach (Entity e in Entities.ToList()) Remove(e);

@@ -29,6 +29,7 @@ namespace Cymemex
             };
             CommandLine.KeyDown += (s, e) =>
             {
+                if (e.KeyCode == Keys.Escape) Doc.Escape();
                 if (e.KeyCode != Keys.Enter) return;
                 e.SuppressKeyPress = true;
                 string line = CommandLine.Text;
@@ -50,32 +51,39 @@ namespace Cymemex
             line = line.Trim();
             int sp = line.IndexOf(' ');
             string arg = sp < 0 ? "" : line.Substring(sp + 1).Trim();
-            switch ((sp < 0 ? line : line.Substring(0, sp)).ToUpper())
+            try
             {
-                case "MOVE":
-                case "M":
-                    Doc.Tool = new MoveTool();
-                    break;
-                case "ERASE":
-                case "E":
-                    foreach (Entity e in Doc.Selections.ToArray()) e.Delete();
-                    break;
-                case "UNDO":
-                case "U":
-                    Doc.Undo();
-                    break;
-                case "OPEN":
-                    Doc.Open(arg);
-                    break;
-                case "SAVE":
-                    Doc.Save(arg);
-                    break;
-                case "LISP":
-                    Doc.Lisp(arg);
-                    break;
-                default:
-                    Doc.CoomString = "未知命令: " + line;
-                    break;
+                switch ((sp < 0 ? line : line.Substring(0, sp)).ToUpper())
+                {
+                    case "MOVE":
+                    case "M":
+                        Doc.Tool = new MoveTool();
+                        break;
+                    case "ERASE":
+                    case "E":
+                        foreach (Entity e in Doc.Selections.ToArray()) e.Delete();
+                        break;
+                    case "UNDO":
+                    case "U":
+                        Doc.Undo();
+                        break;
+                    case "OPEN":
+                        Doc.Open(arg);
+                        break;
+                    case "SAVE":
+                        Doc.Save(arg);
+                        break;
+                    case "LISP":
+                        Doc.Lisp(arg);
+                        break;
+                    default:
+                        Doc.CoomString = "未知命令: " + line;
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                Doc.CoomString = ex.Message;
             }
             Doc.DPaint();
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Cymemex;
 using Xunit;
@@ -156,9 +157,30 @@ public class CommandTests
             m.Run("30");
             Assert.True(c.Center == new Point2D(70, 100));
 
-            m.Doc.Tool = null;
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(m.CommandLine, new object[] { new KeyEventArgs(Keys.Escape) });
+            Assert.Null(m.Doc.Tool);
+            Assert.Empty(m.Doc.Selections);
+            Assert.Empty(m.Doc.Pinchs);
             m.Run("U");
             Assert.True(c.Center == new Point2D(100, 100));
+        }
+    }
+
+    [Fact]
+    public void FileErrorsAreSaidAndKeepTheDrawing()
+    {
+        using (MainForm m = Ui.Show())
+        {
+            Circle c = new Circle(new Point2D(100, 100), 20);
+            m.Doc.Add(c);
+            string none = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            foreach (string line in new[] { "OPEN " + none + ".cym", "OPEN " + none + ".dxf", "SAVE " + Path.Combine(none, "a.cym") })
+            {
+                m.Run(line);
+                Assert.Equal(new Entity[] { c }, m.Doc.Entities);
+                Assert.Contains(none, m.Doc.CoomString);
+            }
         }
     }
 }

@@ -67,10 +67,12 @@ public class DrawingTests
             Ui.Send(d, "OnMouseMove", 200, 150, MouseButtons.None, 0);
             d.Tool.InputEvent("25");
             Assert.True(p[0] == new Point2D(10, -15));
+            Assert.Equal(new[] { p[0], p[1], p[2] }, d.Pinchs.Select(q => q.Point));
 
             d.Undo();
             Assert.True(p[0] == new Point2D(10, 10));
             Assert.True(p[2] == new Point2D(60, 40));
+            Assert.Equal(new[] { p[0], p[1], p[2] }, d.Pinchs.Select(q => q.Point));
         }
     }
 

@@ -29,6 +29,7 @@ namespace Cymemex
         {
             if (Method == DBObjectMethod.Move)
                 foreach (Entity e in Entities) e.Move(Offset.X, Offset.Y, 0);
+            Doc.ResetPinch();
             Doc.DPaint();
         }
     }
