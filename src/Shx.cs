@@ -251,6 +251,7 @@ namespace Cymemex
             double mX = 0;
             double mY = 0;
             int k = 0;
+            double sc = 1; //ベクトル倍率(コード3,4)
             while (k < bt.Length - 1)
             {
                 byte b = bt[k];
@@ -275,9 +276,9 @@ namespace Cymemex
                         }
                         k += 1;
                         break;
-                    case 0x07: // 2バイトのサブ・シェイプ処理命令(M,N)
+                    case 0x07: // サブ・シェイプ処理命令(番号はUnifont 2バイト、Bigfont 1バイト)
                         brsh = false;
-                        k += 2;
+                        k += D2 ? 2 : 3;
                         break;
                     case 0x08: // X-Yオフセットのベクトル描画コード ★澄んでいます★
                         k += 1;
@@ -285,7 +286,7 @@ namespace Cymemex
                         int Y0 = bt[k++];
                         if (X0 > 127) X0 = X0 - 256;
                         if (Y0 > 127) Y0 = Y0 - 256;
-                        if (!brsh) { mX += X0; mY += Y0; aln(mX, mY); }
+                        if (!brsh) { mX += X0 * sc; mY += Y0 * sc; aln(mX, mY); }
                         else brsh = false;
                         break;
                     case 0x09: // x-yオフセットのオクタント円弧(X2バイト/オクタント円弧描画コード)★澄んでいます★
@@ -295,10 +296,15 @@ namespace Cymemex
                         {
                             if (X9 > 127) X9 = X9 - 256;
                             if (Y9 > 127) Y9 = Y9 - 256;
-                            if (!brsh) { mX += X9; mY += Y9; aln(mX, mY); }
+                            if (!brsh) { mX += X9 * sc; mY += Y9 * sc; aln(mX, mY); }
                             else brsh = false;
                             X9 = bt[k++]; Y9 = bt[k++];
                         }
+                        break;
+                    case 0x03: case 0x04: case 0x0A: case 0x0B: case 0x0C: case 0x0D: // 倍率・円弧(引数付き)
+                        foreach (double[] d in ArgCode(bt, ref k, ref sc, brsh))
+                            if (!brsh) { mX += d[0]; mY += d[1]; aln(mX, mY); }
+                        brsh = false;
                         break;
                     case 0x0E:// 次のベクトルまでペンを移動する特殊コード  ★澄んでいます★
                         brsh = true;
@@ -310,7 +316,7 @@ namespace Cymemex
                             if (!brsh)
                             {
                                 double[] p = FangPt(b);
-                                mX += p[0]; mY += p[1];
+                                mX += p[0] * sc; mY += p[1] * sc;
                                 aln(mX, mY);
                             }
                             else brsh = false;
@@ -319,7 +325,11 @@ namespace Cymemex
                         break;
                 }
             }
-            if (Draw) VGL.glEnd();
+            if (Draw)
+            {
+                VGL.glEnd();
+                if (PS.Count > 1 && PenS != null) PenS.Add(PS.ToArray());
+            }
             if (D2)
             {
                 double W = 66 * Hz * Fz;
@@ -380,6 +390,7 @@ namespace Cymemex
             Boolean brsh = false;
             double mX = 0;
             int k = 0;
+            double sc = 1; //ベクトル倍率(コード3,4)
             while (k < bt.Length - 1)
             {
                 byte b = bt[k];
@@ -395,16 +406,16 @@ namespace Cymemex
                         brsh = false;
                         k += 1;
                         break;
-                    case 0x07: // 2バイトのサブ・シェイプ処理命令(M,N)
+                    case 0x07: // サブ・シェイプ処理命令(Unifontの番号は2バイト)
                         brsh = false;
-                        k += 2;
+                        k += 3;
                         break;
                     case 0x08: // X-Yオフセットのベクトル描画コード  
                         k += 1;
                         int X0 = bt[k++];
                         int Y0 = bt[k++];
                         if (X0 > 127) X0 = X0 - 256;
-                        if (!brsh) { mX += X0; }
+                        if (!brsh) { mX += X0 * sc; }
                         else brsh = false;
                         break;
                     case 0x09: // x-yオフセットのオクタント円弧(X2バイト/オクタント円弧描画コード)
@@ -413,10 +424,15 @@ namespace Cymemex
                         while (X9 != 0 || Y9 != 0)
                         {
                             if (X9 > 127) X9 = X9 - 256;
-                            if (!brsh) { mX += X9; }
+                            if (!brsh) { mX += X9 * sc; }
                             else brsh = false;
                             X9 = bt[k++]; Y9 = bt[k++];
                         }
+                        break;
+                    case 0x03: case 0x04: case 0x0A: case 0x0B: case 0x0C: case 0x0D: // 倍率・円弧(引数付き)
+                        foreach (double[] d in ArgCode(bt, ref k, ref sc, brsh))
+                            if (!brsh) mX += d[0];
+                        brsh = false;
                         break;
                     case 0x0E:// 次のベクトルまでペンを移動する特殊コード  
                         brsh = true;
@@ -428,7 +444,7 @@ namespace Cymemex
                             if (!brsh)
                             {
                                 double[] p = FangPt(b);
-                                mX += p[0];
+                                mX += p[0] * sc;
                             }
                             else brsh = false;
                         }
@@ -437,6 +453,69 @@ namespace Cymemex
                 }
             }
             return mX;
+        }
+
+        /// <summary>
+        /// 引数付きのコード(3,4 倍率、0x0A〜0x0D 円弧)を読み、ペンの移動量の列を返します。
+        /// </summary>
+        /// <param name="bt">シェイプのバイト列</param>
+        /// <param name="k">コードの位置、引数の次へ進めます</param>
+        /// <param name="sc">ベクトル倍率</param>
+        /// <param name="skip">縦書き専用のコード(0x0Eの次)なら倍率を変えません</param>
+        /// <returns>移動量{dx,dy}の列</returns>
+        private static List<double[]> ArgCode(byte[] bt, ref int k, ref double sc, bool skip)
+        {
+            List<double[]> ds = new List<double[]>();
+            int i = k;
+            byte c = bt[i++];
+            double f = sc, pX = 0, pY = 0;
+            Func<double> sb = () => (sbyte)bt[i++];
+            Action<double, double, double, double, double> arc = (cX, cY, r, a0, sw) =>
+            {//中心(cX,cY)、半径r、開始角a0、掃引角swの円弧を分割します
+                int n = Math.Max(2, (int)(Math.Abs(sw) * 8 / Math.PI));
+                for (int j = 1; j <= n; j++)
+                {
+                    double x = cX + r * Math.Cos(a0 + sw * j / n), y = cY + r * Math.Sin(a0 + sw * j / n);
+                    ds.Add(new double[] { x - pX, y - pY });
+                    pX = x; pY = y;
+                }
+            };
+            switch (c)
+            {
+                case 0x03: f /= bt[i++]; break; //ベクトル長の除算
+                case 0x04: f *= bt[i++]; break; //ベクトル長の乗算
+                case 0x0A: //オクタント円弧(半径, ±0SC)
+                case 0x0B: //端数円弧(開始オフセット, 終了オフセット, 半径上位, 半径下位, ±0SC)
+                    double o1 = c == 0x0B ? bt[i++] : 0, o2 = c == 0x0B ? bt[i++] : 0;
+                    double R = c == 0x0B ? bt[i++] * 256 : 0;
+                    R = (R + bt[i++]) * f;
+                    sbyte s = (sbyte)bt[i++];
+                    int oc = (s & 7) == 0 ? 8 : s & 7;
+                    double dr = s < 0 ? -1 : 1, a = (((s >> 4) & 7) + o1 / 256) * Math.PI / 4;
+                    double sw = c == 0x0A ? dr * oc : dr * (oc - 1) + (o2 - o1) / 256;
+                    arc(-R * Math.Cos(a), -R * Math.Sin(a), R, a, sw * Math.PI / 4);
+                    break;
+                case 0x0C: //膨らみ円弧(X, Y, 膨らみ)
+                case 0x0D: //複数の膨らみ円弧、(0,0)で終わります
+                    while (true)
+                    {
+                        double dx = sb() * f, dy = sb() * f;
+                        if (c == 0x0D && dx == 0 && dy == 0) break;
+                        double b = sb() / 127.0;
+                        if (b == 0) { ds.Add(new double[] { dx, dy }); pX += dx; pY += dy; }
+                        else
+                        {
+                            double h = (1 - b * b) / (4 * b); //弦の中点から中心まで(弦長の倍数)
+                            double cX = pX + dx / 2 - dy * h, cY = pY + dy / 2 + dx * h;
+                            arc(cX, cY, Math.Sqrt((pX - cX) * (pX - cX) + (pY - cY) * (pY - cY)), Math.Atan2(pY - cY, pX - cX), 4 * Math.Atan(b));
+                        }
+                        if (c == 0x0C) break;
+                    }
+                    break;
+            }
+            if (!skip) sc = f;
+            k = i;
+            return ds;
         }
 
         #region 方向点の決定
@@ -667,7 +746,7 @@ namespace Cymemex
                    {
                        try
                        {
-                           g.DrawLines(new Pen(C), PtS.ToArray());
+                           using (Pen P = new Pen(C)) g.DrawLines(P, PtS.ToArray());
                        }
                        catch { }
                    }
@@ -676,6 +755,7 @@ namespace Cymemex
             double mX = 0;
             double mY = 0;
             int k = 0;
+            double sc = 1; //ベクトル倍率(コード3,4)
             while (k < bt.Length - 1)
             {
                 byte b = bt[k];
@@ -697,9 +777,9 @@ namespace Cymemex
                         PS.Clear();
                         k += 1;
                         break;
-                    case 0x07: // 2バイトのサブ・シェイプ処理命令(M,N)
+                    case 0x07: // サブ・シェイプ処理命令(番号はUnifont 2バイト、Bigfont 1バイト)
                         brsh = false;
-                        k += 2;
+                        k += D2 ? 2 : 3;
                         break;
                     case 0x08: // X-Yオフセットのベクトル描画コード ★澄んでいます★
                         k += 1;
@@ -707,7 +787,7 @@ namespace Cymemex
                         int Y0 = bt[k++];
                         if (X0 > 127) X0 = X0 - 256;
                         if (Y0 > 127) Y0 = Y0 - 256;
-                        if (!brsh) { mX += X0; mY += Y0; aln(mX, mY); }
+                        if (!brsh) { mX += X0 * sc; mY += Y0 * sc; aln(mX, mY); }
                         else brsh = false;
                         break;
                     case 0x09: // x-yオフセットのオクタント円弧(X2バイト/オクタント円弧描画コード)★澄んでいます★
@@ -717,10 +797,15 @@ namespace Cymemex
                         {
                             if (X9 > 127) X9 = X9 - 256;
                             if (Y9 > 127) Y9 = Y9 - 256;
-                            if (!brsh) { mX += X9; mY += Y9; aln(mX, mY); }
+                            if (!brsh) { mX += X9 * sc; mY += Y9 * sc; aln(mX, mY); }
                             else brsh = false;
                             X9 = bt[k++]; Y9 = bt[k++];
                         }
+                        break;
+                    case 0x03: case 0x04: case 0x0A: case 0x0B: case 0x0C: case 0x0D: // 倍率・円弧(引数付き)
+                        foreach (double[] d in ArgCode(bt, ref k, ref sc, brsh))
+                            if (!brsh) { mX += d[0]; mY += d[1]; aln(mX, mY); }
+                        brsh = false;
                         break;
                     case 0X0E:// 次のベクトルまでペンを移動する特殊コード  ★澄んでいます★
                         brsh = true;
@@ -732,7 +817,7 @@ namespace Cymemex
                             if (!brsh)
                             {
                                 double[] p = FangPt(b);
-                                mX += p[0]; mY += p[1];
+                                mX += p[0] * sc; mY += p[1] * sc;
                                 aln(mX, mY);
                             }
                             else brsh = false;

@@ -93,6 +93,24 @@ int wglMakeCurrent(DC *dc, GLXContext rc)
     return glXMakeCurrent(dpy, dc->win, rc);
 }
 
+/* opengl32: a current context is first made not current, as WGL does */
+int wglDeleteContext(GLXContext rc)
+{
+    if (!rc || !dpy) return 0;
+    if (glXGetCurrentContext() == rc) glXMakeCurrent(dpy, None, NULL);
+    glXDestroyContext(dpy, rc);
+    return 1;
+}
+
+/* user32: frees what GetDC took */
+int ReleaseDC(Window hwnd, DC *dc)
+{
+    if (!dc) return 0;
+    if (dc->vi) XFree(dc->vi);
+    free(dc);
+    return 1;
+}
+
 /* gdi32 */
 int SwapBuffers(DC *dc)
 {

@@ -265,12 +265,12 @@ namespace Cymemex
         public override string LispText(double x, double y, string layer)
         {
             if (cTextString == null || cTextString.Trim() == "" || cHeight <= 0) return "";
-            string fmt = "(command \"TEXT\" {0} \"{1}\" \"{2},{3}\" {4} {6})";
+            string fmt = "(command \"TEXT\" {0} {5} \"{1}\" \"{2},{3}\" {4} {6})";
             string N = "";
-            if ((this.Layer != null) && (this.Layer != "")) N = "(command \"CLAYER\" \"" + this.Layer + "\")";
+            if ((this.Layer != null) && (this.Layer != "")) N = "(command \"CLAYER\" \"" + this.Layer.Ltxt() + "\")";
             string CO = Color.LispColor();
 
-            return String.Format(fmt, N, cTextString, (cPosition.X + x).ToString(), (cPosition.Y + y).ToString(), cHeight.ToString(), CO, cOblique.ToString());
+            return String.Format(fmt, N, cTextString.Ltxt(), (cPosition.X + x).ToString(), (cPosition.Y + y).ToString(), cHeight.ToString(), CO, (cOblique * 180 / Math.PI).ToString());
         }
 
 

@@ -37,7 +37,11 @@ namespace OpenGLV
 
 
 
-        public void Dispose() { }
+        public void Dispose()
+        {
+            VGL.wglDeleteContext(frc);
+            Windows.ReleaseDC(hwnd, fdc);
+        }
 
     }
 }

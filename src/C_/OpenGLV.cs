@@ -48,6 +48,7 @@ namespace OpenGLV
 
         [DllImport(GL)] public static extern IntPtr wglCreateContext(IntPtr hdc);
         [DllImport(GL)] public static extern int wglMakeCurrent(IntPtr hdc, IntPtr hglrc);
+        [DllImport(GL)] public static extern int wglDeleteContext(IntPtr hglrc);
         [DllImport(GL)] public static extern int wglDescribePixelFormat(IntPtr hdc, int iPixelFormat, uint nBytes, [In, Out] PixelFormatDescriptor ppfd);
         [DllImport("gdi32.dll")] public static extern int ChoosePixelFormat(IntPtr hdc, [In, Out] PixelFormatDescriptor ppfd);
         [DllImport("gdi32.dll")] public static extern int SetPixelFormat(IntPtr hdc, int iPixelFormat, [In, Out] PixelFormatDescriptor ppfd);
@@ -69,6 +70,7 @@ namespace OpenGLV
     public static class Windows
     {
         [DllImport("user32.dll")] public static extern IntPtr GetDC(IntPtr hWnd);
+        [DllImport("user32.dll")] public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
         [DllImport("gdi32.dll")] public static extern int SwapBuffers(IntPtr hdc);
     }
 

@@ -135,6 +135,13 @@ namespace Cymemex
             }
         }
 
+        protected override void OnHandleDestroyed(EventArgs e)
+        {
+            if (Context != null) Context.Dispose();
+            Context = null;
+            base.OnHandleDestroyed(e);
+        }
+
         /// <summary>
         /// 像素到图纸坐标
         /// </summary>

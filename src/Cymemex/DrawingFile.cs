@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -31,7 +32,7 @@ namespace Cymemex
             List<Entity> es = new List<Entity>();
             foreach (Dictionary<string, string> d in DXF.Load(file))
             {
-                Func<string, double> V = k => d.ContainsKey(k) ? ZAN.CDbl(d[k]) : 0;
+                Func<string, double> V = k => d.ContainsKey(k) && double.TryParse(d[k], NumberStyles.Float, CultureInfo.InvariantCulture, out double v) ? v : 0;
                 Entity e;
                 switch (d["0"])
                 {
@@ -42,7 +43,7 @@ namespace Cymemex
                         e = new Circle(new Point2D(V("10"), V("20")), V("40"));
                         break;
                     case "ARC":
-                        e = new Arc(ZAN.XmlNode(string.Format("<Arc center=\"{0},{1}\" radius=\"{2}\" startAngle=\"{3}\" endAngle=\"{4}\"/>",
+                        e = new Arc(ZAN.XmlNode(string.Format(CultureInfo.InvariantCulture, "<Arc center=\"{0},{1}\" radius=\"{2}\" startAngle=\"{3}\" endAngle=\"{4}\"/>",
                             V("10"), V("20"), V("40"), V("50") * Math.PI / 180, V("51") * Math.PI / 180)));
                         break;
                     case "LWPOLYLINE":

@@ -83,10 +83,7 @@ namespace Cymemex
             if (ds[0] == 0 && ds[1] == 0) return true;
             if (wc <= 0)
             {
-                double d1 = dss[0] / ds[0];
-                double d2 = dss[1] / ds[1];
-                double d3 = dss[2] / ds[2];
-                return (d1 == d2 && d1 == d3);
+                return dss[0] * ds[1] == dss[1] * ds[0];
             }
             else
             {
@@ -243,7 +240,7 @@ namespace Cymemex
         public void OrderBy(List<Point2D> ps)
         {
             double[] ds = SinCos();
-            if (ps.Count < 2) return;
+            if (ds == null || ps.Count < 2) return;
             for (int i = 1; i < ps.Count; i++)
             {
                 var tmp = ps[i];

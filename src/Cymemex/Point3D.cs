@@ -51,7 +51,8 @@ namespace Cymemex
         }
         public override bool Equals(object obj)
         {
-            return false;
+            if (obj is Point3D == false) return false;
+            return (Point3D)obj == this;
         }
         public override string ToString()
         {

@@ -91,7 +91,7 @@ namespace Cymemex
         public String Layer;//实体所属图层
         public uint DrawID;//实体绘制列表索引
         public bool isSelected;//选择标记
-        private bool visible;//可视显示标记
+        private bool visible = true;//可视显示标记
         /// <summary>
         /// 实体可视显示设置属性
         /// </summary>
@@ -122,7 +122,7 @@ namespace Cymemex
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void Draw()
         {
-            if (Visible) return;//可视关闭，返回
+            if (!Visible) return;//可视关闭，返回
             VGL.glColor3ub(Color.R, Color.G, Color.B);//设置绘制颜色
             if (isSelected)
             {
@@ -194,8 +194,8 @@ namespace Cymemex
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual string Data()
         {
-            String n = "\n\t<color=\"{0}\"\t/>\n\t<layer=\"{1}\"";
-            return String.Format(n, Color.ToString(), ZAN.Xtxt(Layer));
+            String n = " color=\"{0},{1},{2}\" layer=\"{3}\"";
+            return String.Format(n, Color.R, Color.G, Color.B, ZAN.Xtxt(Layer));
         }
         /// <summary>
         /// 实体包围盒
@@ -541,7 +541,7 @@ namespace Cymemex
 					startAngle=""{2}""
 					endAngle=""{3}""
             {4}/>";
-            return string.Format(n, center.ToString(), radius.ToString(), startAngle.ToString(), endAngle.ToString(), Data());
+            return string.Format(n, (string)center, radius.ToString(), startAngle.ToString(), endAngle.ToString(), Data());
         }
         /// <summary>
         /// 由XML节点构造圆弧实体
@@ -681,11 +681,11 @@ namespace Cymemex
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string LispText(double x, double y, string layer)
         {
-            String n = "(command \"_arcaa\" \"_non\" (list {0} {1}) {2} {3} \"_l\" {3} \"_a\" {5} {6} \"{4}\")";
+            String n = "(command \"_arcaa\" \"_non\" (list {0} {1}) {2} {3} \"_l\" {3} \"_a\" {5} {6}{4})";
             String s = "";
             if (Layer != null && Layer != "")
             {
-                s = " \"_la\" \"" + Layer + "\"";
+                s = " \"_la\" \"" + Layer.Ltxt() + "\"";
             }
             String c = ZAN.LispColor(Color);
             return string.Format(n, (center.X + x).ToString(), (center.Y + y).ToString(), radius.ToString(),

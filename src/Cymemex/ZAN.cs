@@ -351,7 +351,8 @@ namespace Cymemex
             if (LY.Count < 2) return;
             for (var i = 0; i < LY.Count - 1; i++)
             {
-                OpenGLV.VGL.glBegin(OpenGLV.VGL.GL_POLYGON);
+                if (LY[i] == null || LY[i + 1] == null) continue;
+                OpenGLV.VGL.glBegin(OpenGLV.VGL.GL_QUADS);
                 double[] tp = LY[i];
                 double[] bp = LY[i + 1];
                 double y = YS[i];
@@ -374,12 +375,13 @@ namespace Cymemex
                 {
                     var ti = tp.Length - 1;
                     var bi = bp.Length - 1;
-                    while (ti > 1 && bi > 1)
+                    while (ti > 0 && bi > 0)
                     {
                         OpenGLV.VGL.glVertex2d(tp[ti - 1], y);
                         OpenGLV.VGL.glVertex2d(bp[bi - 1], y2);
                         OpenGLV.VGL.glVertex2d(bp[bi], y2);
                         OpenGLV.VGL.glVertex2d(tp[ti], y);
+                        if (ti == 1 && bi == 1) break;
                         ti -= 2; bi -= 2;
                         if (ti < 1) ti = 1;
                         if (bi < 1) bi = 1;
@@ -466,6 +468,7 @@ namespace Cymemex
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawArc(Color3ub Color, Point2D pt, double R, double sA, double A, double W)
         {
+            double sA0 = sA, A0 = A;
             if (W > 0.0)
             {
                 OpenGLV.VGL.glColor3ub(Color.R, Color.G, Color.B);
@@ -519,7 +522,7 @@ namespace Cymemex
                 }
                 OpenGLV.VGL.glEnd();
             }
-            DrawArc(Color, pt, R, sA, A);
+            DrawArc(Color, pt, R, sA0, A0);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawCake(Color3ub Color, Point2D pt, double R)
@@ -543,7 +546,7 @@ namespace Cymemex
             Func<string, T> F = (V) =>
             {
                 if (V.Trim() == "") return default(T);
-                return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFrom(V);
+                return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(V);
             };
             return sa.Select(c => F(c)).ToArray();
         }
@@ -556,6 +559,14 @@ namespace Cymemex
             if (C == null || C == "") return "";
             return SecurityElement.Escape(C);
         }
+        /// <summary>
+        /// LISP 字符串内容: 转义反斜杠与双引号
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string Ltxt(this string C)
+        {
+            return C.Replace("\\", "\\\\").Replace("\"", "\\\"");
+        }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static T AttrVal<T>(this XmlNode Node,string N)
         {
@@ -564,7 +575,7 @@ namespace Cymemex
             if (attr == null) return default(T);
             var V = attr.Value;
             if (V.Trim() == "") return default(T);
-            return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFrom(V);
+            return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(V);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static double CDbl(string N)
@@ -783,7 +794,7 @@ namespace Cymemex
                 doc.XmlResolver = null;
                 doc.LoadXml(v);
                 if (!doc.HasChildNodes) return null;
-                return doc.ChildNodes[0];
+                return doc.DocumentElement;
             }
             catch { return null; }
         }
@@ -844,7 +855,8 @@ namespace Cymemex
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static int Round(double v, int rv, float f = 0.5f)
         {
-            return Round((int)v,rv,f);
+            double mod = v % rv;
+            return (int)(v - mod) + (mod != 0 && Math.Abs(mod / rv) >= f ? (mod < 0 ? -rv : rv) : 0);
         }
         #endregion
 

@@ -57,6 +57,29 @@ public class CommandTests
     }
 
     [Fact]
+    public void OpenDxfReadsPointDecimalsWhateverTheCulture()
+    {
+        string f = DxfTests.Write("0", "SECTION", "2", "ENTITIES",
+            "0", "ARC", "8", "0", "10", "1.5", "20", "2.5", "40", "0.5", "50", "0", "51", "90",
+            "0", "LWPOLYLINE", "8", "0", "10", "0.5", "20", "0", "10", "3.5", "20", "0",
+            "0", "ENDSEC", "0", "EOF");
+        System.Globalization.CultureInfo c = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            using (MainForm m = Ui.Show())
+            {
+                m.Run("OPEN " + f);
+                Arc a = (Arc)m.Doc.Entities[0];
+                Assert.True(a.Center == new Point2D(1.5, 2.5));
+                Assert.Equal(0.5, a.Radius);
+                Assert.True(((Polyline)m.Doc.Entities[1])[1] == new Point2D(3.5, 0));
+            }
+        }
+        finally { System.Threading.Thread.CurrentThread.CurrentCulture = c; }
+    }
+
+    [Fact]
     public void SaveThenOpenGivesEveryTypeBack()
     {
         string f = Path.GetTempFileName();
@@ -111,13 +134,16 @@ public class CommandTests
             m.Doc.Add(new DBLine(new Point3D(1, 2, 0), new Point3D(3, 4, 0)) { Layer = "W" });
             m.Doc.Add(new Circle(new Point2D(5, 6), 7));
             m.Doc.Add(new Polyline(0, 0, 10, 0) { Closed = true });
+            m.Doc.Add(new Arc(ZAN.XmlNode("<Arc center=\"1,1\" radius=\"4\" startAngle=\"0\" endAngle=\"1\" layer=\"B&quot;1\" color=\"255,255,255\"/>")));
+            m.Doc.Add(new DBText("a\"b", new Point2D(5, 6), 2, Math.PI / 2) { Layer = "T\"", Color = Color3ub.Red });
             m.Run("LISP " + f);
             string[] ls = File.ReadAllLines(f);
-            Assert.Equal(3, ls.Length);
+            Assert.Equal(5, ls.Length);
             Assert.Equal("(command \"_linea\" \"_non\" (list 1 2) \"_non\" (list 3 4) nil \"_la\" \"W\")", ls[0]);
             Assert.Equal("(AAD_XR 5 6 \"7\" nil \"\")", ls[1]);
-            Assert.StartsWith("(AAD_PL nil 2 ", ls[2]);
-            Assert.EndsWith(" T)", ls[2]);
+            Assert.Equal("(AAD_PL nil 2 (list 0 0 0) (list 10 0 0)  T)", ls[2]);
+            Assert.Equal("(command \"_arcaa\" \"_non\" (list 1 1) 4 nil \"_l\" nil \"_a\" 0 1 \"_la\" \"B\\\"1\")", ls[3]);
+            Assert.Equal("(command \"TEXT\" (command \"CLAYER\" \"T\\\"\") (quad:Colorview 16711680) \"a\\\"b\" \"5,6\" 2 90)", ls[4]);
         }
     }
 

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Cymemex;
@@ -167,9 +169,49 @@ public class DrawingTests
     {
         using (MainForm f = Ui.Show())
         {
-            f.Doc.Add(new DBPoint(300, 200, 20) { Color = Color3ub.White });
+            DBPoint p = new DBPoint(300, 200, 20) { Color = Color3ub.White };
+            Circle c = new Circle(new Point2D(100, 100), 20) { Color = Color3ub.White };
+            f.Doc.Add(p); f.Doc.Add(c);
             Assert.True(Ui.Lit(f.Doc, 320, 200));
+            Assert.True(Ui.Lit(f.Doc, 120, 100));
             Assert.False(Ui.Lit(f.Doc, 20, 0));
+            p.Visible = false; c.Visible = false;
+            Assert.False(Ui.Lit(f.Doc, 320, 200));
+            Assert.False(Ui.Lit(f.Doc, 120, 100));
+        }
+    }
+
+    [Fact]
+    public void ClosingTheWindowLetsGoOfItsContext()
+    {
+        MainForm f = Ui.Show();
+        Assert.NotEqual(IntPtr.Zero, glXGetCurrentContext());
+        f.Close();
+        f.Dispose();
+        Assert.Equal(IntPtr.Zero, glXGetCurrentContext());
+    }
+
+    [DllImport("libGL.so.1")] static extern IntPtr glXGetCurrentContext();
+
+    [Fact]
+    public void FillAndWideArcStayWithinTheirShape()
+    {
+        List<Point2D> u = new List<Point2D> { new Point2D(100, 100), new Point2D(160, 100), new Point2D(160, 160), new Point2D(140, 160),
+            new Point2D(140, 120), new Point2D(120, 120), new Point2D(120, 160), new Point2D(100, 160) };
+        using (MainForm f = Ui.Show())
+        {
+            Action fill = () => ZAN.DrawFillLineS2(Color3ub.White, u);
+            Assert.True(Ui.Lit(f.Doc, 110, 140, fill));
+            Assert.False(Ui.Lit(f.Doc, 130, 140, fill));
+            Assert.True(Ui.Lit(f.Doc, 150, 140, fill));
+
+            u.Insert(6, new Point2D(120, 140));     // a row of five crossings: that band is left out
+            Assert.Null(ZAN.LineSToPS(u, 140));
+            Assert.True(Ui.Lit(f.Doc, 130, 110, fill));
+
+            Action arc = () => ZAN.DrawArc(Color3ub.White, new Point2D(100, 100), 50, 0, Math.PI / 2, 10);
+            Assert.True(Ui.Lit(f.Doc, 135, 135, arc));
+            Assert.False(Ui.Lit(f.Doc, 97, 150, arc));
         }
     }
 

@@ -49,6 +49,17 @@ public class EntityTests
     }
 
     [Fact]
+    public void ArcTextGivesTheArcBack()
+    {
+        Arc a = new Arc(ZAN.XmlNode("<Arc center=\"1.5,2\" radius=\"3\" startAngle=\"0.5\" endAngle=\"2\" layer=\"L&amp;1\" color=\"1,2,3\"/>"));
+        Arc b = new Arc(ZAN.XmlNode(a.ToString()));
+        Assert.True(b.Center == a.Center);
+        Assert.Equal(new[] { 3, 0.5, 2 }, new[] { b.Radius, b.StartAngle, b.EndAngle });
+        Assert.Equal("L&1", b.Layer);
+        Assert.True(b.Color == new Color3ub(1, 2, 3));
+    }
+
+    [Fact]
     public void CircleInside()
     {
         Circle c = new Circle(new Point2D(10, 10), 5);

@@ -72,6 +72,7 @@ public class GeometryTests
         Assert.True(a - new Point3D(1, 1, 1) + new Point3D(0, 0, 1) == new Point3D(0, 1, 3));
         Assert.True((Point2D)a == new Point2D(1, 2));
         Assert.True(new Point3D("1,2") == new Point3D(0, 0, 0));
+        Assert.Contains(new Point3D(1, 2, 3), new List<Point3D> { a });
     }
 
     [Fact]
@@ -97,6 +98,10 @@ public class GeometryTests
         Line2D l = new Line2D(0, 0, 10, 0);
         Assert.True(l.Parallel(new Line2D(0, 3, 5, 3.01), 0.1));
         Assert.False(l.Parallel(new Line2D(0, 3, 5, 4), 0.1));
+        Assert.True(l.Parallel(new Line2D(0, 3, 5, 3)));
+        Assert.True(new Line2D(0, 0, 0, 10).Parallel(new Line2D(5, 0, 5, 3)));
+        Assert.True(new Line2D(0, 0, 2, 1).Parallel(new Line2D(0, 1, 4, 3)));
+        Assert.False(l.Parallel(new Line2D(0, 0, 10, 1)));
         Assert.Equal(3, l & new Point2D(20, 3), 9);
         Assert.True(l.Intersect(new Point2D(5, 1), 2));
         Assert.True(l.Intersect(new Point2D(11, 1), 2));

@@ -27,6 +27,10 @@ public class NotationTests
         Assert.Equal("B16", g.ToString());
         Assert.Equal("x2", s);
 
+        Assert.True(((JBZJ)"AR").IsEmpty);
+        string r = "R.x";
+        Assert.True(JBZJ.GetJBZJ(ref r).IsEmpty);
+
         string n = "X16";
         Assert.True(JBZJ.GetJBZJ(ref n).IsEmpty);
         Assert.Equal("X16", n);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Cymemex;
 using Xunit;
@@ -11,6 +12,9 @@ public class ShxTests
 {
     // 'K': pen down, up 20 by an offset, up 6 by a direction code, pen up, on to the advance 13.
     static readonly byte[] K = { 0x01, 0x08, 0, 20, 0x64, 0x02, 0x08, 13, 0xE6, 0x00 };
+    // 'Q': a subshape (two-byte number), scale 2, pen down, on 5 (10), scale back, a half circle
+    // by bulge to 20, a half circle by octants to 30, pen up: each curve dips to y -5.
+    static readonly byte[] Q = { 0x07, 0x00, 0x41, 0x04, 2, 0x01, 0x08, 5, 0, 0x03, 2, 0x0C, 10, 0, 127, 0x0A, 5, 0x44, 0x02, 0x00 };
 
     static void WithChinese(Action a)
     {
@@ -27,6 +31,7 @@ public class ShxTests
         {
             w.Write(new byte[81]);
             w.Write((ushort)'K'); w.Write((short)K.Length); w.Write(K);
+            w.Write((ushort)'Q'); w.Write((short)Q.Length); w.Write(Q);
         }
         // Big.shx: record size at 25, record count at 27, records from 35 (the first is skipped),
         // each glyph a name ending in 0 and then its shape bytes.
@@ -59,6 +64,20 @@ public class ShxTests
         Assert.Equal(26, SHX.DrawText("K", new Point2D(0, 0), pens, 52, 1, Math.PI / 2), 9);
         Assert.Equal(-52, pens[0][4], 9);
         Assert.Equal(0, pens[0][5], 9);
+    }
+
+    [Fact]
+    public void CodesWithArgumentsScaleAndDrawArcsInEachParser()
+    {
+        List<double[]> pens = new List<double[]>();
+        Assert.Equal(30, SHX.DrawText("Q", new Point2D(0, 0), pens, 26, 1, 0), 6);
+        double[] s = pens.Single();
+        Assert.Equal(30, s[s.Length - 2], 6);
+        Assert.Equal(-5, Enumerable.Range(0, s.Length / 2).Min(i => s[2 * i + 1]), 6);
+        Assert.Equal(30, SHX.GetWidth("Q", 26, 1), 6);
+        using (Bitmap bm = new Bitmap(40, 60))
+        using (Graphics g = Graphics.FromImage(bm))
+            Assert.Equal(30, SHX.GDIDrawText(g, Color.Red, "Q", new PointF(5, 40), 26, 1, 0), 6);
     }
 
     [Fact]

@@ -13,11 +13,13 @@ static class Ui
     [DllImport("libGL.so.1")] static extern void glReadPixels(int x, int y, int w, int h, uint format, uint type, byte[] data);
 
     /// <summary>
-    /// Whether the shown canvas has a lit pixel within a pixel of (x, y), counted from its bottom left.
+    /// Whether the shown canvas, with what draw adds to it, has a lit pixel within a pixel of (x, y),
+    /// counted from its bottom left.
     /// </summary>
-    public static bool Lit(Drawing d, int x, int y)
+    public static bool Lit(Drawing d, int x, int y, System.Action draw = null)
     {
         d.DPaint();
+        if (draw != null) draw();
         byte[] rgb = new byte[3 * 3 * 3];
         glReadBuffer(0x0405);                       // GL_BACK: Mesa keeps it after the swap
         glReadPixels(x - 1, y - 1, 3, 3, 0x1907, 0x1401, rgb);  // GL_RGB, GL_UNSIGNED_BYTE

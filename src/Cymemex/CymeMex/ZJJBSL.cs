@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Cymemex
 {
@@ -16,7 +17,7 @@ namespace Cymemex
                 {
                     var Match = System.Text.RegularExpressions.Regex.Match(v, Pattern);
                     JB = (JB)Match.Groups["JB"].Value;
-                    ZJ = Convert.ToSingle(Match.Groups["ZJ"].Value);
+                    ZJ = Convert.ToSingle(Match.Groups["ZJ"].Value, CultureInfo.InvariantCulture);
                     if (Match.Groups["SL"].Value != "")
                         this.SL = Convert.ToInt32(Match.Groups["SL"].Value);
                     else
@@ -99,7 +100,7 @@ namespace Cymemex
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ((JBZJ)this).GetHashCode();
         }
 
     }
@@ -119,7 +120,7 @@ namespace Cymemex
                 {
                     var Match = System.Text.RegularExpressions.Regex.Match(v, Pattern);
                     JB = (JB)Match.Groups["JB"].Value;
-                    ZJ = Convert.ToSingle(Match.Groups["ZJ"].Value);
+                    ZJ = Convert.ToSingle(Match.Groups["ZJ"].Value, CultureInfo.InvariantCulture);
                     string J1T = Match.Groups["J1"].Value;
                     J1 = J1T == "" ? (ushort)0 : Convert.ToUInt16(J1T);
                     string J2T = Match.Groups["J2"].Value;

@@ -500,11 +500,11 @@ namespace Cymemex
         {
             if (Count < 2) return "";
             string Text1 = RLispHeader.Head_PLineC + RLispHeader.Tail_PLineC;
-            string mL = "(vla-AddLightWeightPolyline pMS (vlax-make-safearray vlax-vbDouble '(0 {0} ";
+            string mL = "(list {0} {1} {2}) ";
             string PTextC = "";
             if (Closed) PTextC =RLispHeader.Tail_PLineClosed;
 
-            if (Layer != null && Layer != "") PTextC += RLispHeader.Head_Layer + Layer + RLispHeader.Tail_Layer;
+            if (Layer != null && Layer != "") PTextC += RLispHeader.Head_Layer + Layer.Ltxt() + RLispHeader.Tail_Layer;
             string ColorText = ZAN.LispColor(Color);
 
             string Text3 = "";

@@ -274,11 +274,11 @@ namespace Cymemex
         /// </summary>
         public override string LispText(double x, double y, string layer)
         {
-            string str = "(AAD_XR {0} {1} \"{2}\" {3} \"{4}\")\r\n";
+            string str = "(AAD_XR {0} {1} \"{2}\" {3} {4})\r\n";
             // AAD_XR 参数是 坐标x,y 半径r 颜色字符串"c#,#,#,#" 和图层
 
-            string lay = "";
-            if (Layer != null && Layer != "") lay = "(CONVERTTUHAO \"" + Layer + "\")";
+            string lay = "\"\"";
+            if (Layer != null && Layer != "") lay = "(CONVERTTUHAO \"" + Layer.Ltxt() + "\")";
 
             string c = ZAN.LispColor(Color);
 

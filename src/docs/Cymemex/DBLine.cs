@@ -180,7 +180,7 @@ namespace Cymemex
             String s = "";
             if (Layer != null && Layer != "")
             {
-                s = " \"_la\" \"" + Layer + "\"";
+                s = " \"_la\" \"" + Layer.Ltxt() + "\"";
             }
             String c = ZAN.LispColor(Color);
             return string.Format(n, (startPoint.X + x).ToString(), (startPoint.Y + y).ToString(),

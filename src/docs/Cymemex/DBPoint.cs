@@ -205,7 +205,7 @@ namespace Cymemex
         /// </summary>
         public override void Draw()
         {
-            if (Visible) return; // 隐藏
+            if (!Visible) return; // 隐藏
             VGL.glColor3ub(Color.R, Color.G, Color.B);
             if (isSelected) VGL.glColor3ub(255, 0, 0);
             VGL.glCallList(DrawID);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace Cymemex
@@ -17,12 +18,12 @@ namespace Cymemex
         {
             if (v != null)
             {
-                Regex Reg = new Regex("^(?<JB>[ABC])?R(?<XJ>[0-9.]*)");
+                Regex Reg = new Regex("^(?<JB>[ABC])?R(?<XJ>\\.?[0-9][0-9.]*)");
                 if (Regex.IsMatch(v, Reg.ToString()))
                 {
                     Match M = Regex.Match(v, Reg.ToString());
                     this.JB = (JB)M.Groups["JB"].Value;
-                    ZJ = Convert.ToSingle(M.Groups["XJ"].Value);
+                    ZJ = Convert.ToSingle(M.Groups["XJ"].Value, CultureInfo.InvariantCulture);
                     return;
                 }
             }
@@ -96,12 +97,12 @@ namespace Cymemex
         {
             if (v == null) return new JBZJ();
 
-            Regex Reg = new Regex("^(?<JB>[abcABC])?R(?<XJ>[0-9.]+)");
+            Regex Reg = new Regex("^(?<JB>[abcABC])?R(?<XJ>\\.?[0-9][0-9.]*)");
             if (Regex.IsMatch(v, Reg.ToString()))
             {
                 Match M = Regex.Match(v, Reg.ToString());
                 JB JB = (JB)M.Groups["JB"].Value;
-                float XJ = Convert.ToSingle(M.Groups["XJ"].Value);
+                float XJ = Convert.ToSingle(M.Groups["XJ"].Value, CultureInfo.InvariantCulture);
 
                 v = new Regex(Reg.ToString()).Replace(v, "", 1);
 
