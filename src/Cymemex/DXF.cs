@@ -26,143 +26,142 @@ namespace Cymemex
             {
                 return list;
             }
-            Dictionary<string, DXF.LayerD> Layers = new Dictionary<string, DXF.LayerD>();
-            string text = "";
-            DXF.LayerD value = new DXF.LayerD("", "");
-            using (StreamReader streamReader = new StreamReader(file, Encoding.GetEncoding(eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2358))))
+            Dictionary<string, LayerD> Layers = new Dictionary<string, LayerD>();
+            string layerName = "";
+            LayerD layer = new LayerD("", "");
+            using (StreamReader streamReader = new StreamReader(file, Encoding.GetEncoding(DXFStrings.Get(2358))))
             {
-                bool flag = false;
-                bool flag2 = true;
-                Dictionary<string, string> dictionary = null;
+                bool inEntities = false;
+                bool beforeEntities = true;
+                Dictionary<string, string> entity = null;
                 while (!streamReader.EndOfStream)
                 {
-                    string text2 = streamReader.ReadLine().Trim();
-                    string text3 = streamReader.ReadLine().Trim();
-                    if (flag2)
+                    string code = streamReader.ReadLine().Trim();
+                    string value = streamReader.ReadLine().Trim();
+                    if (beforeEntities)
                     {
-                        if (text3 == eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2374))
+                        if (value == DXFStrings.Get(2374))
                         {
-                            flag = true;
-                            flag2 = false;
+                            inEntities = true;
+                            beforeEntities = false;
                             continue;
                         }
-                        if (text3 == eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2394))
+                        if (value == DXFStrings.Get(2394))
                         {
-                            if (text != "" && !Layers.ContainsKey(text))
+                            if (layerName != "" && !Layers.ContainsKey(layerName))
                             {
-                                Layers.Add(text, value);
+                                Layers.Add(layerName, layer);
                             }
-                            text = eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2408);
-                            value = new DXF.LayerD("", "");
+                            layerName = DXFStrings.Get(2408);
+                            layer = new LayerD("", "");
                             continue;
                         }
-                        if (text3 == "ENDTAB")
+                        if (value == "ENDTAB")
                         {
-                            if (text != "" && !Layers.ContainsKey(text))
+                            if (layerName != "" && !Layers.ContainsKey(layerName))
                             {
-                                Layers.Add(text, value);
+                                Layers.Add(layerName, layer);
                             }
-                            text = "";
+                            layerName = "";
                             continue;
                         }
-                        if (text != "")
+                        if (layerName != "")
                         {
-                            string text4;
-                            if ((text4 = text2) != null)
+                            if (code != null)
                             {
-                                if (!(text4 == eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2414)))
+                                if (!(code == DXFStrings.Get(2414)))
                                 {
-                                    if (text4 == eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2420))
+                                    if (code == DXFStrings.Get(2420))
                                     {
-                                        value.V62 = text3;
+                                        layer.V62 = value;
                                     }
-                                    else if (text4 == eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2428))
+                                    else if (code == DXFStrings.Get(2428))
                                     {
-                                        value.V420 = text3;
+                                        layer.V420 = value;
                                     }
                                 }
                                 else
                                 {
-                                    text = text3;
+                                    layerName = value;
                                 }
                             }
                         }
                     }
-                    if (!flag)
+                    if (!inEntities)
                     {
                         continue;
                     }
-                    if (text2 == eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2454))
+                    if (code == DXFStrings.Get(2454))
                     {
-                        if (dictionary != null)
+                        if (entity != null)
                         {
-                            DXF.SetColor(ref Layers, ref dictionary);
-                            list.Add(dictionary);
+                            SetColor(ref Layers, ref entity);
+                            list.Add(entity);
                         }
-                        dictionary = new Dictionary<string, string>();
+                        entity = new Dictionary<string, string>();
                     }
-                    if (text3 == eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2438))
+                    if (value == DXFStrings.Get(2438))
                     {
                         break;
                     }
-                    if (dictionary.ContainsKey(text2))
+                    if (entity.ContainsKey(code))
                     {
-                        dictionary[text2] = dictionary[text2] + eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2460) + text3;
+                        entity[code] = entity[code] + DXFStrings.Get(2460) + value;
                     }
                     else
                     {
-                        dictionary.Add(text2, text3);
+                        entity.Add(code, value);
                     }
                 }
             }
             return list;
         }
 
-        private static void SetColor(ref Dictionary<string, DXF.LayerD> LayerS, ref Dictionary<string, string> EV)
+        private static void SetColor(ref Dictionary<string, LayerD> LayerS, ref Dictionary<string, string> EV)
         {
-            if (EV.ContainsKey(eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2466)))
+            if (EV.ContainsKey(DXFStrings.Get(2466)))
             {
                 return;
             }
-            if (EV.ContainsKey(eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2476)))
+            if (EV.ContainsKey(DXFStrings.Get(2476)))
             {
-                int num = int.Parse(EV[eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2484)]);
-                if (num <= 255)
+                int index = int.Parse(EV[DXFStrings.Get(2484)]);
+                if (index <= 255)
                 {
                     return;
                 }
             }
-            string key = EV[eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2492)];
+            string key = EV[DXFStrings.Get(2492)];
             if (!LayerS.ContainsKey(key))
             {
                 return;
             }
-            DXF.LayerD layerD = LayerS[key];
+            LayerD layerD = LayerS[key];
             if (layerD.V62 != "")
             {
-                if (EV.ContainsKey(eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2498)))
+                if (EV.ContainsKey(DXFStrings.Get(2498)))
                 {
-                    EV.Remove(eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2506));
+                    EV.Remove(DXFStrings.Get(2506));
                 }
-                EV.Add(eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2514), layerD.V62);
+                EV.Add(DXFStrings.Get(2514), layerD.V62);
             }
             if (layerD.V420 != "")
             {
-                EV.Add(eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2522), layerD.V420);
+                EV.Add(DXFStrings.Get(2522), layerD.V420);
             }
         }
 
         public static Color3ub FindColor(Dictionary<string, string> e)
         {
             Color3ub result;
-            if (e.ContainsKey(eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2532)))
+            if (e.ContainsKey(DXFStrings.Get(2532)))
             {
-                int i = int.Parse(e[eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2540)]);
-                result = new Color3ub(DXF.ColorIndex(i));
+                int i = int.Parse(e[DXFStrings.Get(2540)]);
+                result = new Color3ub(ColorIndex(i));
             }
-            else if (e.ContainsKey(eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2548)))
+            else if (e.ContainsKey(DXFStrings.Get(2548)))
             {
-                result = new Color3ub(DXF.TrueColor(e[eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(2558)]));
+                result = new Color3ub(TrueColor(e[DXFStrings.Get(2558)]));
             }
             else
             {
@@ -442,8 +441,8 @@ namespace Cymemex
 
         public static byte[] TrueColor(string value)
         {
-            int value2 = int.Parse(value);
-            return new byte[] { (byte)(value2 >> 16), (byte)(value2 >> 8), (byte)value2 };
+            int rgb = int.Parse(value);
+            return new byte[] { (byte)(rgb >> 16), (byte)(rgb >> 8), (byte)rgb };
         }
     }
 }

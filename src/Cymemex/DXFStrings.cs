@@ -1,11 +1,11 @@
-namespace eTx3cVImML9DIa6P9h
+namespace Cymemex
 {
     /// <summary>
     /// DXF 读取用的字符串表
     /// </summary>
-    public static class etN7ru9NaY2PIZ7XEE
+    public static class DXFStrings
     {
-        public static string ejmAsiCMZ(int id)
+        public static string Get(int id)
         {
             switch (id)
             {
