@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace Cymemex
 {
-    public static class Class1
+    public static class ScanLine
     {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -25,9 +25,9 @@ namespace Cymemex
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void UpdateAndResortAet (List<EDGE> aet) 
         {
-            for (int a = 0; a < aet.Count; a++) 
+            for (int i = 0; i < aet.Count; i++) 
             {
-                aet[a] = aet[a].UpdateAetEdgeInfo();
+                aet[i] = aet[i].UpdateAetEdgeInfo();
             }
             ZAN.OrderBy<EDGE> (aet, new Func<EDGE, EDGE, int> (EdgeXiComparator));
         }
@@ -42,42 +42,42 @@ namespace Cymemex
         public static void InitScanLineNewEdgeTable (List<List<EDGE>> slNet, List<Point2D> py, int ymin, int ymax) 
         {
             {
-                EDGE a;
-                for (int b = 0; b < py.Count; b++) 
+                EDGE edge;
+                for (int i = 0; i < py.Count; i++) 
                 {
-                    Point2D c = py[b];
-                    Point2D d = py[(b + 1) % py.Count];
-                    Point2D e = py[(b - 1 + py.Count) % py.Count];
-                    Point2D f = py[(b + 2) % py.Count];
-                    if (d.Y != c.Y) 
+                    Point2D pt = py[i];
+                    Point2D next = py[(i + 1) % py.Count];
+                    Point2D prev = py[(i - 1 + py.Count) % py.Count];
+                    Point2D afterNext = py[(i + 2) % py.Count];
+                    if (next.Y != pt.Y) 
                     {
-                        a = new EDGE ();
-                        a.dx = (d.X - c.X) / (d.Y - c.Y);
-                        if (d.Y > c.Y) 
+                        edge = new EDGE ();
+                        edge.dx = (next.X - pt.X) / (next.Y - pt.Y);
+                        if (next.Y > pt.Y) 
                         {
-                            a.xi = c.X;
-                            if (f.Y >= d.Y) 
+                            edge.xi = pt.X;
+                            if (afterNext.Y >= next.Y) 
                             {
-                                a.ymax = (int)d.Y - 1;
+                                edge.ymax = (int)next.Y - 1;
                             }
                             else 
                             {
-                                a.ymax = (int)d.Y;
+                                edge.ymax = (int)next.Y;
                             }
-                            slNet[(int)c.Y - ymin].Insert(0, a);
+                            slNet[(int)pt.Y - ymin].Insert(0, edge);
                         }
                         else 
                         {
-                            a.xi = d.X;
-                            if (e.Y >= c.Y) 
+                            edge.xi = next.X;
+                            if (prev.Y >= pt.Y) 
                             {
-                                a.ymax = (int)c.Y - 1;
+                                edge.ymax = (int)pt.Y - 1;
                             }
                             else 
                             {
-                                a.ymax = (int)c.Y;
+                                edge.ymax = (int)pt.Y;
                             }
-                            slNet[(int)d.Y - ymin].Insert(0, a);
+                            slNet[(int)next.Y - ymin].Insert(0, edge);
                         }
                     }
                 }
