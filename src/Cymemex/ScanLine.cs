@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace Cymemex
@@ -8,7 +7,6 @@ namespace Cymemex
     public static class ScanLine
     {
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static int EdgeXiComparator(EDGE e1, EDGE e2) 
         {
             if (e1.xi < e2.xi) 
@@ -22,7 +20,6 @@ namespace Cymemex
             return 0;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void UpdateAndResortAet (List<EDGE> aet) 
         {
             for (int i = 0; i < aet.Count; i++) 
@@ -32,13 +29,11 @@ namespace Cymemex
             ZAN.OrderBy<EDGE> (aet, new Func<EDGE, EDGE, int> (EdgeXiComparator));
         }
         
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void RemoveNonActiveEdgeFromAet (List<EDGE> aet, int y)
         {
             aet.RemoveAll (delegate (EDGE edg) { return edg.ymax == y; });
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void InitScanLineNewEdgeTable (List<List<EDGE>> slNet, List<Point2D> py, int ymin, int ymax) 
         {
             {

@@ -5,7 +5,6 @@ using System.Xml;
 using OpenGLV;
 using System.Windows.Forms;
 using System.Drawing;
-using System.Runtime.CompilerServices;
 
 namespace Cymemex
 {
@@ -14,7 +13,6 @@ namespace Cymemex
         public SteelJointType Type;
         public int Length;
         public double X;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public SteelJoint(SteelJointType t, int l, double x)
         {
             Type = t; Length = l; X = x;
@@ -23,14 +21,12 @@ namespace Cymemex
                 Length = 0;
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public SteelJoint(SteelJointType t)
         {
             Type = t; Length = 0; X = 0;
         }
         public bool isC
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return Type == SteelJointType.对焊 || Type == SteelJointType.套筒;
@@ -40,7 +36,6 @@ namespace Cymemex
         /// 转换为字符
         /// </summary>
         /// <returns>字符</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override string ToString()
         {
             return (int)Type + "," + Length + "," + X;
@@ -50,7 +45,6 @@ namespace Cymemex
         /// </summary>
         /// <param name="s">字符</param>
         /// <returns>SteelJoint</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static implicit operator SteelJoint(string s)
         {
             double[] a = ZAN.StrToArr<double>(s);
@@ -62,7 +56,6 @@ namespace Cymemex
         /// </summary>
         /// <param name="j">接头类型</param>
         /// <returns>类型名称</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetName(SteelJointType j)
         {
             switch (j)
@@ -97,9 +90,7 @@ namespace Cymemex
         /// </summary>
         public bool Visible
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return visible; }//可视属性
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 if (visible != value)//可视属性改变
@@ -110,7 +101,6 @@ namespace Cymemex
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Entity()
         {
             Layer = "";
@@ -119,7 +109,6 @@ namespace Cymemex
         /// <summary>
         /// 实现实体绘制的函数
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void Draw()
         {
             if (!Visible) return;//可视关闭，返回
@@ -144,14 +133,12 @@ namespace Cymemex
         /// <summary>
         /// 绘制之后的函数(如果需要在结尾绘制什么的话)
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void EndDraw()
         {
         }
         /// <summary>
         /// 绘图内容
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void DrawShow()
         {
         }
@@ -159,7 +146,6 @@ namespace Cymemex
         /// <summary>
         /// 创建实体的绘制列表
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void Created()
         {
             VGL.glNewList(DrawID, VGL.GL_COMPILE);//创建绘制列表
@@ -169,7 +155,6 @@ namespace Cymemex
         /// <summary>
         /// 删除实体
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Delete()
         {
             if (Document == null) return;
@@ -182,7 +167,6 @@ namespace Cymemex
         /// <param name="x">X轴方向</param>
         /// <param name="y">Y轴方向</param>
         /// <param name="z">未定义</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void Move(double x, double y, double z)
         {
         }
@@ -191,7 +175,6 @@ namespace Cymemex
         /// 返回实体属性数据
         /// </summary>
         /// <returns>实体属性数据</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual string Data()
         {
             String n = " color=\"{0},{1},{2}\" layer=\"{3}\"";
@@ -201,7 +184,6 @@ namespace Cymemex
         /// 实体包围盒
         /// </summary>
         /// <returns>Entity Box2D</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual Box2D DBox()
         {
             return new Box2D(0, 0, 0, 0);
@@ -212,7 +194,6 @@ namespace Cymemex
         /// </summary>
         /// <param name="e">用户拉框图形</param>
         /// <returns>图形是否被选择</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual bool Select(Box2D e)
         {
             return false;
@@ -223,7 +204,6 @@ namespace Cymemex
         /// </summary>
         /// <param name="e">用户拉框图形</param>
         /// <returns>图形是否被选择</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual bool LBoxSelect(Box2D e)
         {
             return false;
@@ -234,7 +214,6 @@ namespace Cymemex
         /// </summary>
         /// <param name="e">查找包围盒</param>
         /// <returns>图形端点</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual CatchPt FindEndCatch(Box2D e, Point2D p)
         {
             return null;
@@ -246,7 +225,6 @@ namespace Cymemex
         /// <param name="e">查找包围盒</param>
         /// <param name="p">鼠标所在点</param>
         /// <returns>实体最近的捕捉点</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual CatchPt FindLatelyCatch(Box2D e, Point2D p)
         {
             return null;
@@ -257,7 +235,6 @@ namespace Cymemex
         /// </summary>
         /// <param name="e">查找包围盒</param>
         /// <param name="es">用于添加捕捉直线图形的执行链表</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void FindInterCatch(Box2D e, List<Line2D> es)
         {
         }
@@ -265,7 +242,6 @@ namespace Cymemex
         /// 返回实体的文本框，用于修改实体属性
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual TextBox GetTextBox()
         {
             return null;
@@ -277,7 +253,6 @@ namespace Cymemex
         /// <param name="BytS">文档二进制列表</param>
         /// <param name="LayerS">文档图层数据</param>
         /// <param name="ColorS">文档颜色数据</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void GetBytes(List<byte> BytS, Dictionary<string, int> LayerS, Dictionary<Color3ub, int> ColorS)
         {
             int laynum = 0, colnum = 0;
@@ -302,7 +277,6 @@ namespace Cymemex
         /// 获取实体的操作点
         /// </summary>
         /// <param name="Pinchs">操作点队列</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void GetPinch(List<Pinch> Pinchs)
         {
         }
@@ -314,7 +288,6 @@ namespace Cymemex
         /// <param name="H">TextBox大小</param>
         /// <param name="pt">TextBox对象在坐标系中的位置</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected TextBox ThisTextBox(int FH, System.String txt, int H, System.Drawing.Point pt)
         {
             if (FH < 1) return null;
@@ -335,7 +308,6 @@ namespace Cymemex
         /// </summary>
         /// <param name="e">实体</param>
         /// <returns>实体是否相交</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual bool Intersect(Entity e)
         {
             return false;
@@ -346,7 +318,6 @@ namespace Cymemex
         /// </summary>
         /// <param name="L">线段</param>
         /// <returns>实体是否相交</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual bool Intersect(Line2D L)
         {
             return false;
@@ -357,7 +328,6 @@ namespace Cymemex
         /// </summary>
         /// <param name="Pt">点</param>
         /// <returns>点是否在钢筋上方</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual bool isAbove(Point2D Pt)
         {
             return false;
@@ -366,7 +336,6 @@ namespace Cymemex
         /// 根据实体类型，获得实体的副本
         /// </summary>
         /// <returns>与实体类型相同的副本</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual Entity Copy()
         {
             return null;
@@ -379,7 +348,6 @@ namespace Cymemex
         /// <param name="y">转换后的实体点的偏移量</param>
         /// <param name="layer">实体所在图层</param>
         /// <returns>Lisp文本</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual String LispText(double x, double y, String layer)
         {
             return "";
@@ -402,9 +370,7 @@ namespace Cymemex
         /// </summary>
         public Point2D Center
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return center; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 if (center == value) return;//属性未改变
@@ -417,12 +383,10 @@ namespace Cymemex
         /// </summary>
         public double Radius
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return radius;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 if (radius == value) return;//属性未改变
@@ -436,12 +400,10 @@ namespace Cymemex
         /// </summary>
         public double StartAngle
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return startAngle;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 double s = value;
@@ -458,12 +420,10 @@ namespace Cymemex
         /// </summary>
         public double EndAngle
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return endAngle;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 double s = value;
@@ -479,7 +439,6 @@ namespace Cymemex
         /// <summary>
         /// 圆弧绘制
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void DrawShow()
         {
             PS = new List<Point2D>();
@@ -520,7 +479,6 @@ namespace Cymemex
         /// <param name="x">X轴方法增量</param>
         /// <param name="y">Y轴方向增量</param>
         /// <param name="z">暂未定义</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Move(double x, double y, double z)
         {
             center.X += x;
@@ -532,7 +490,6 @@ namespace Cymemex
         /// 转换为字符
         /// </summary>
         /// <returns>圆弧字符</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override string ToString()
         {
             String n = @"
@@ -547,7 +504,6 @@ namespace Cymemex
         /// 由XML节点构造圆弧实体
         /// </summary>
         /// <param name="Node">XML节点</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Arc(XmlNode Node)
         {
             PS = new List<Point2D>();
@@ -559,7 +515,6 @@ namespace Cymemex
             Color = ZAN.AttrVal<String>(Node, "color");//initi color
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void GetBytes(List<byte> BytS, Dictionary<string, int> LayerS, Dictionary<Color3ub, int> ColorS)
         {
             BytS.Add(5);
@@ -579,7 +534,6 @@ namespace Cymemex
         /// <param name="st">起始索引</param>
         /// <param name="LayerS">图层列表</param>
         /// <param name="ColorS">颜色列表</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Arc(byte[] BytS, ref int st, List<string> LayerS, List<Color3ub> ColorS)
         {
             PS = new List<Point2D>();
@@ -602,13 +556,11 @@ namespace Cymemex
         /// 实体包围盒
         /// </summary>
         /// <returns>Entity Box2D</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override Box2D DBox()
         {
             return new Box2D(center.X - radius, center.Y - radius, center.X + radius, center.Y + radius);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool Select(Box2D e)
         {
             if (PS.Count == 0) return false;
@@ -621,13 +573,11 @@ namespace Cymemex
             return false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool LBoxSelect(Box2D e)
         {
             return Select(e);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override CatchPt FindEndCatch(Box2D e, Point2D p)
         {
             if (e.Intersection(Center)) return new CatchEndPoint(Center);
@@ -639,7 +589,6 @@ namespace Cymemex
             if (e.Intersection(new Point2D(cx, cy))) return new CatchEndPoint(new Point2D(cx, cy));
             return null;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override CatchPt FindLatelyCatch(Box2D e, Point2D p)
         {
             Line2D l = new Line2D(Center, p);
@@ -655,7 +604,6 @@ namespace Cymemex
             return new CatchLatelyPoint(new Point2D(cx, cy));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void GetPinch(List<Pinch> Pinchs)
         {
             Pinchs.Add(new Pinch(Center, 0, MovePinch));
@@ -667,7 +615,6 @@ namespace Cymemex
             Pinchs.Add(new Pinch(new Point2D(cx, cy), 2, MovePinch));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void MovePinch(Pinch p)
         {
             
@@ -678,7 +625,6 @@ namespace Cymemex
                 case 2: EndAngle = new Line2D(Center, p.Point).Angle; break;
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override string LispText(double x, double y, string layer)
         {
             String n = "(command \"_arcaa\" \"_non\" (list {0} {1}) {2} {3} \"_l\" {3} \"_a\" {5} {6}{4})";
@@ -706,7 +652,6 @@ namespace Cymemex
         private JBZJ JB;
         public List<SteelJoint> Joint;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public SteelStraighten(Point2D p1, Point2D p2)
         {
             JB = JBZJ.Y; Joint = new List<SteelJoint>();
@@ -718,9 +663,7 @@ namespace Cymemex
         /// </summary>
         public Point2D StartPoint
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return startPoint; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 if (startPoint == value) return;//属性未改变
@@ -733,9 +676,7 @@ namespace Cymemex
         /// </summary>
         public Point2D EndPoint
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return endPoint; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 if (endPoint == value) return;//属性未改变
@@ -748,9 +689,7 @@ namespace Cymemex
         /// </summary>
         public int SWG
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return swg; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 if (swg == value) return;//属性未改变
@@ -763,9 +702,7 @@ namespace Cymemex
         /// </summary>
         public int EWG
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return ewg; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 if (ewg == value) return;//属性未改变
@@ -775,9 +712,7 @@ namespace Cymemex
         }
         public JBZJ JBZJ
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return JB; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 if (JB == value) return;//属性未改变

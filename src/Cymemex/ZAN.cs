@@ -7,7 +7,6 @@ using System.IO;
 using System.Text.RegularExpressions;
 using System.Xml;
 using System.Security;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Drawing;
 using System.Windows.Forms;
@@ -46,7 +45,6 @@ namespace Cymemex
         #endregion
 
         #region 各种图形函数
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawLine(double x1, double y1, double x2, double y2)
         {
             OpenGLV.VGL.glBegin(OpenGLV.VGL.GL_LINES);
@@ -54,7 +52,6 @@ namespace Cymemex
             OpenGLV.VGL.glVertex2d(x2, y2);
             OpenGLV.VGL.glEnd();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawLine(Color3ub Color, double x1, double y1, double x2, double y2, int t = 0, ushort f = 0)
         {
             OpenGLV.VGL.glColor3ub(Color.R, Color.G, Color.B);
@@ -71,13 +68,11 @@ namespace Cymemex
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawLine(Color3ub Color, Point2D sp,Point2D ep, int t = 0, ushort f = 0)
         {
             DrawLine(Color, sp.X, sp.Y, ep.X, ep.Y, t, f);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void DrawLineS(double[] ps, double w,bool c)
         {
             if (ps.Length < 4) return;
@@ -141,7 +136,6 @@ namespace Cymemex
                 }
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void DrawLineS(Point2D[] ps, double w, bool c)
         {
             if (ps.Length < 2) return;
@@ -206,7 +200,6 @@ namespace Cymemex
                 }
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void DrawLineS(List<Point2D> ps, double w, bool c)
         {
             if (ps.Count < 2) return;
@@ -271,28 +264,24 @@ namespace Cymemex
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawLineS(Color3ub Color, double[] ps, double w = 0.0, bool c = false)
         {
             if (ps.Length < 4) return;
             OpenGLV.VGL.glColor3ub(Color.R, Color.G, Color.B);
             DrawLineS(ps, w, c);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawLineS(Color3ub Color, Point2D[] ps, double w = 0.0, bool c = false)
         {
             if (ps.Length < 2) return;
             OpenGLV.VGL.glColor3ub(Color.R, Color.G, Color.B);
             DrawLineS(ps, w, c);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawLineS(Color3ub Color, List<Point2D> ps, double w = 0.0, bool c = false)
         {
             if (ps.Count < 2) return;
             OpenGLV.VGL.glColor3ub(Color.R, Color.G, Color.B);
             DrawLineS(ps, w, c);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawWidthLineS(Color3ub Color, List<Point2D> ps, float w = 1.0f, bool c = false)
         {
             if (ps.Count < 2) return;
@@ -309,7 +298,6 @@ namespace Cymemex
             OpenGLV.VGL.glEnd();
             OpenGLV.VGL.glLineWidth(1.0f);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawWidthArc(Color3ub Color, Point2D pt, double R,float w = 1.0f)
         {
             OpenGLV.VGL.glColor3ub(Color.R, Color.G, Color.B);
@@ -325,7 +313,6 @@ namespace Cymemex
             OpenGLV.VGL.glLineWidth(1.0f);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawFillLineS(Color3ub Color, List<Point2D> ps)
         {
             if (ps.Count < 2) return;
@@ -337,7 +324,6 @@ namespace Cymemex
             }
             OpenGLV.VGL.glEnd();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawFillLineS2(Color3ub Color, List<Point2D> ps)
         {
             if (ps.Count < 2) return;
@@ -390,7 +376,6 @@ namespace Cymemex
                 OpenGLV.VGL.glEnd();
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static double[] LineSToPS(List<Point2D> ps, double Y)
         {
             List<double> ls = new List<double>();
@@ -414,7 +399,6 @@ namespace Cymemex
             var lpt = ls.ToArray();
             return lpt;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static double DrawString(Color3ub Color, string txt, Point2D pt, double H, double A = 0.0, int Alignment = 0, double fz = 1.0)
         {
             OpenGLV.VGL.glColor3ub(Color.R, Color.G, Color.B);
@@ -430,7 +414,6 @@ namespace Cymemex
             }
         }
         
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawArc(Color3ub Color,Point2D pt, double R)
         {
             OpenGLV.VGL.glColor3ub(Color.R, Color.G, Color.B);
@@ -443,7 +426,6 @@ namespace Cymemex
             }
             OpenGLV.VGL.glEnd();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawArc(Color3ub Color, Point2D pt, double R, double sA, double A)
         {
             OpenGLV.VGL.glColor3ub(Color.R, Color.G, Color.B);
@@ -465,7 +447,6 @@ namespace Cymemex
             }
             OpenGLV.VGL.glEnd();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawArc(Color3ub Color, Point2D pt, double R, double sA, double A, double W)
         {
             double sA0 = sA, A0 = A;
@@ -524,7 +505,6 @@ namespace Cymemex
             }
             DrawArc(Color, pt, R, sA0, A0);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawCake(Color3ub Color, Point2D pt, double R)
         {
             OpenGLV.VGL.glColor3ub(Color.R, Color.G, Color.B);
@@ -537,7 +517,6 @@ namespace Cymemex
             }
             OpenGLV.VGL.glEnd();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static T[] StrToArr<T>(string v)
         {
             if (v == null) return new T[] { default(T) };
@@ -553,7 +532,6 @@ namespace Cymemex
     #endregion
 
         #region XML操作封装
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string Xtxt(this string C)
         {
             if (C == null || C == "") return "";
@@ -562,12 +540,10 @@ namespace Cymemex
         /// <summary>
         /// LISP 字符串内容: 转义反斜杠与双引号
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string Ltxt(this string C)
         {
             return C.Replace("\\", "\\\\").Replace("\"", "\\\"");
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static T AttrVal<T>(this XmlNode Node,string N)
         {
             if (Node == null) return default(T);
@@ -577,7 +553,6 @@ namespace Cymemex
             if (V.Trim() == "") return default(T);
             return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(V);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static double CDbl(string N)
         {
             double iVal = 0;
@@ -590,7 +565,6 @@ namespace Cymemex
 
         public static byte[] Image1
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return new byte[] {
@@ -609,7 +583,6 @@ namespace Cymemex
 
 
         #region Arx文件读取处理
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetString(byte[] b, ref int n)
         {
             int L = GetInt32(b, ref n);
@@ -621,7 +594,6 @@ namespace Cymemex
             }
             return "";
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Color3ub GetColor3ub(byte[] b, ref int n)
         {
             byte[] c = new byte[3];
@@ -629,28 +601,24 @@ namespace Cymemex
             n += 3;
             return new Color3ub(c);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Double GetDouble(byte[] b, ref int n)
         {
             double V = BitConverter.ToDouble(b, n);
             n += 8;
             return V;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Int32 GetInt32(byte[] b, ref int n)
         {
             int V = BitConverter.ToInt32(b, n);
             n += 4;
             return V;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Boolean GetBool(byte[] b, ref int n)
         {
             bool V = BitConverter.ToBoolean(b, n);
             n += 1;
             return V;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static List<Point2D> GetPoint2DS(byte[] b, ref int n)
         {
             List<Point2D> PS = new List<Point2D>();
@@ -666,7 +634,6 @@ namespace Cymemex
             }
             return PS;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void WriteString(FileStream f, string txt)
         {
             Byte[] b = Encoding.UTF8.GetBytes(txt);
@@ -678,7 +645,6 @@ namespace Cymemex
 
 
         #region 键盘按键相关操作
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string KeyCodeToStr(Keys k)
         {
             char a = KeyCodeToChar(k);
@@ -689,7 +655,6 @@ namespace Cymemex
                 return ks;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static char KeyCodeToChar(Keys k)
         {
             int i = MapVirtualKey((uint)k, 2);
@@ -697,7 +662,6 @@ namespace Cymemex
             return c;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool isKeyDown(uint Key)
         {
             return GetAsyncKeyState(Key) == 0 ? false : true;
@@ -706,7 +670,6 @@ namespace Cymemex
 
 
         #region 简单的数组排序函数
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void OrderBy<U>(List<U> Ls, Func<U, U, int> F)
         {
             U keyitem;
@@ -727,7 +690,6 @@ namespace Cymemex
         #endregion
 
         #region 字段名称排序
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static int CompareName(string A, string B)
         {
             if (A == null) A = "";
@@ -785,7 +747,6 @@ namespace Cymemex
         #endregion
 
         #region 处理非字符串输出
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static XmlNode XmlNode(string v)
         {
             try
@@ -801,7 +762,6 @@ namespace Cymemex
         #endregion
 
         #region 数据压缩解压缩
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] Narrow(string v)
         {
             byte[] by = Encoding.UTF8.GetBytes(v);
@@ -819,7 +779,6 @@ namespace Cymemex
             }
             return rev;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string Narrow(byte[] by)
         {
             string r = "";
@@ -840,7 +799,6 @@ namespace Cymemex
         #endregion
 
         #region 舍入处理
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static int Round(int v, int rv, float f = 0.5f)
         {
             int mod = v % rv;
@@ -852,7 +810,6 @@ namespace Cymemex
             }
             return rev;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static int Round(double v, int rv, float f = 0.5f)
         {
             double mod = v % rv;
@@ -861,7 +818,6 @@ namespace Cymemex
         #endregion
 
         #region 构建补偿器函数壳体
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GouJinan(string N, ref string v, bool dl = false)
         {
             if (v == null || v == "") return "";
@@ -882,7 +838,6 @@ namespace Cymemex
         #endregion
 
         #region 分解线条为多线
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static List<Polyline> LineToPolyline(List<DBLine> LS)
         {
             List<Polyline> R = new List<Polyline>();
@@ -934,7 +889,6 @@ namespace Cymemex
         #endregion
 
         #region 中文替换
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string CR(string s)
         {
             string tc = s;
@@ -947,14 +901,12 @@ namespace Cymemex
         #endregion
 
         #region Lisp用的颜色系统
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string LispColor(this Color3ub C)
         {
             if (C.R == 255 && C.G == 255 && C.B == 255) return "nil";
             return "(quad:Colorview " + ColorTo16(C).ToString() + ")";
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static int ColorTo16(Color3ub C)
         {
             string cr = Convert.ToString(C.R, 16);
@@ -969,7 +921,6 @@ namespace Cymemex
 
 
         #region 区域类函数
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DrawFillPolyline(Color3ub Color, List<Point2D> ps)
         {
             if (ps.Count < 2) return;
