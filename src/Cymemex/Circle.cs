@@ -117,10 +117,10 @@ namespace Cymemex
         {
             PS = new List<Point2D>();
 
-            center = (Point2D)ZAN.AttrVal<string>(Node, "Center");
+            center = ZAN.AttrVal<string>(Node, "Center");
             radius = ZAN.AttrVal<double>(Node, "Radius");
             Layer = ZAN.AttrVal<string>(Node, "Layer");
-            Color = (Color3ub)ZAN.AttrVal<string>(Node, "Color");
+            Color = ZAN.AttrVal<string>(Node, "Color");
         }
 
         /// <summary>
@@ -264,9 +264,7 @@ namespace Cymemex
         /// </summary>
         public override Entity Copy()
         {
-            Entity en = new Circle(center, radius) { Color = Color };
-
-            return en;
+            return new Circle(center, radius) { Color = Color };
         }
 
         /// <summary>

@@ -91,7 +91,7 @@ namespace Cymemex
 
         public override bool LBoxSelect(Box2D e)
         {
-            return e.Intersection(Line) || e.Intersection((Point2D)startPoint);
+            return e.Intersection(Line) || e.Intersection(startPoint);
         }
 
         /// <summary>
@@ -99,8 +99,8 @@ namespace Cymemex
         /// </summary>
         public override CatchPt FindEndCatch(Box2D e, Point2D p)
         {
-            if (e.Intersection((Point2D)startPoint)) return new CatchEndPoint(startPoint);
-            if (e.Intersection((Point2D)endPoint)) return new CatchEndPoint(endPoint);
+            if (e.Intersection(startPoint)) return new CatchEndPoint(startPoint);
+            if (e.Intersection(endPoint)) return new CatchEndPoint(endPoint);
             Point2D m = Line.MidPoint;
             if (e.Intersection(m)) return new CatchMidpoint(m.X, m.Y);
             return null;

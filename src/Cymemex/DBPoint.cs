@@ -53,7 +53,7 @@ namespace Cymemex
             {
                 _X = value.X;
                 _Y = value.Y;
-                if (Document != null && Document != null) Created();
+                if (Document != null) Created();
             }
         }
 

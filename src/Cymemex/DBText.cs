@@ -119,13 +119,13 @@ namespace Cymemex
 
         public DBText(XmlNode Node)
         {
-            cPosition = (Point2D)Node.AttrVal<String>("Position");
+            cPosition = Node.AttrVal<String>("Position");
             cTextString = Node.AttrVal<String>("Txt");
             cHeight = Node.AttrVal<Double>("Height");
             cOblique = Node.AttrVal<Double>("Oblique");
             cScaleFactor = Node.AttrVal<Double>("ScaleFactor");
             Layer = Node.AttrVal<String>("Layer");
-            Color = (Color3ub)Node.AttrVal<String>("Color");
+            Color = Node.AttrVal<String>("Color");
             
         }
 

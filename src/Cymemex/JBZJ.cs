@@ -22,7 +22,7 @@ namespace Cymemex
                 if (Regex.IsMatch(v, Reg.ToString()))
                 {
                     Match M = Regex.Match(v, Reg.ToString());
-                    this.JB = (JB)M.Groups["JB"].Value;
+                    this.JB = M.Groups["JB"].Value;
                     ZJ = Convert.ToSingle(M.Groups["XJ"].Value, CultureInfo.InvariantCulture);
                     return;
                 }
@@ -101,7 +101,7 @@ namespace Cymemex
             if (Regex.IsMatch(v, Reg.ToString()))
             {
                 Match M = Regex.Match(v, Reg.ToString());
-                JB JB = (JB)M.Groups["JB"].Value;
+                JB JB = M.Groups["JB"].Value;
                 float XJ = Convert.ToSingle(M.Groups["XJ"].Value, CultureInfo.InvariantCulture);
 
                 v = new Regex(Reg.ToString()).Replace(v, "", 1);

@@ -241,7 +241,7 @@ namespace Cymemex
             isClosed = ZAN.AttrVal<bool>(Node, "Closed");
 
             this.Layer = ZAN.AttrVal<string>(Node, "Layer");
-            this.Color = (Color3ub)ZAN.AttrVal<string>(Node, "Color");
+            this.Color = ZAN.AttrVal<string>(Node, "Color");
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace Cymemex
                 if (System.Text.RegularExpressions.Regex.IsMatch(v, Pattern))
                 {
                     var Match = System.Text.RegularExpressions.Regex.Match(v, Pattern);
-                    JB = (JB)Match.Groups["JB"].Value;
+                    JB = Match.Groups["JB"].Value;
                     ZJ = Convert.ToSingle(Match.Groups["ZJ"].Value, CultureInfo.InvariantCulture);
                     if (Match.Groups["SL"].Value != "")
                         this.SL = Convert.ToInt32(Match.Groups["SL"].Value);
@@ -25,13 +25,13 @@ namespace Cymemex
                 }
                 else
                 {
-                    JB = new JB((byte)1);
+                    JB = new JB(1);
                     ZJ = 0;
                     SL = 0;
                 }
             else
             {
-                JB = new JB((byte)1);
+                JB = new JB(1);
                 ZJ = 0;
                 SL = 0;
             }
@@ -56,7 +56,7 @@ namespace Cymemex
 
         public override string ToString()
         {
-            return (SL > 0 ? SL.ToString() : "") + (string)JB + ZJ.ToString(); ;
+            return (SL > 0 ? SL.ToString() : "") + (string)JB + ZJ.ToString();
         }
 
         public static SLJBZJ operator +(SLJBZJ j, int i)
@@ -119,7 +119,7 @@ namespace Cymemex
                 if (System.Text.RegularExpressions.Regex.IsMatch(v, Pattern))
                 {
                     var Match = System.Text.RegularExpressions.Regex.Match(v, Pattern);
-                    JB = (JB)Match.Groups["JB"].Value;
+                    JB = Match.Groups["JB"].Value;
                     ZJ = Convert.ToSingle(Match.Groups["ZJ"].Value, CultureInfo.InvariantCulture);
                     string J1T = Match.Groups["J1"].Value;
                     J1 = J1T == "" ? (ushort)0 : Convert.ToUInt16(J1T);
@@ -128,14 +128,14 @@ namespace Cymemex
                 }
                 else
                 {
-                    JB = new JB((byte)1);
+                    JB = new JB(1);
                     ZJ = 0;
                     J1 = 0;
                     J2 = 0;
                 }
             else
             {
-                JB = new JB((byte)1);
+                JB = new JB(1);
                 ZJ = 0;
                 J1 = 0;
                 J2 = 0;

@@ -11,7 +11,6 @@ namespace Cymemex
         SelectionPoint SP;
         public SelectionPoint(Drawing d,SelectionPoint sp =null,string s ="指定点")
         {
-            Text = "";
             Doc =d;
             Text = s;
             SP = sp;

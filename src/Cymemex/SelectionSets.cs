@@ -91,7 +91,6 @@ namespace Cymemex
         SelectionSets SelectionSets;
         public Selection_TooLBoxSelect(SelectionSets sel, string txt)
         {
-            TEXT = "";
             SelectionSets = sel;
             TEXT = txt;
         }

@@ -260,12 +260,12 @@ namespace Cymemex
                     case 0x00:// 終端(2バイト)
                         k += 1;
                         break;
-                    case 0x01:// ペンダウンのベクトル描画コード ★澄んでいます★
+                    case 0x01:// ペンダウンのベクトル描画コード
                         brsh = false; Draw = true;
                         VGL.glBegin(VGL.GL_LINE_STRIP);
                         aln(mX, mY);
                         k += 1; break;
-                    case 0x02:// ペンアップのベクトル描画コード ★澄んでいます★                       
+                    case 0x02:// ペンアップのベクトル描画コード                       
                         brsh = false;
                         if (Draw) VGL.glEnd();
                         Draw = false;
@@ -280,7 +280,7 @@ namespace Cymemex
                         brsh = false;
                         k += D2 ? 2 : 3;
                         break;
-                    case 0x08: // X-Yオフセットのベクトル描画コード ★澄んでいます★
+                    case 0x08: // X-Yオフセットのベクトル描画コード
                         k += 1;
                         int X0 = bt[k++];
                         int Y0 = bt[k++];
@@ -289,7 +289,7 @@ namespace Cymemex
                         if (!brsh) { mX += X0 * sc; mY += Y0 * sc; aln(mX, mY); }
                         else brsh = false;
                         break;
-                    case 0x09: // x-yオフセットのオクタント円弧(X2バイト/オクタント円弧描画コード)★澄んでいます★
+                    case 0x09: // x-yオフセットのオクタント円弧(X2バイト/オクタント円弧描画コード)
                         k += 1;
                         int X9 = bt[k++]; int Y9 = bt[k++];
                         while (X9 != 0 || Y9 != 0)
@@ -306,7 +306,7 @@ namespace Cymemex
                             if (!brsh) { mX += d[0]; mY += d[1]; aln(mX, mY); }
                         brsh = false;
                         break;
-                    case 0x0E:// 次のベクトルまでペンを移動する特殊コード  ★澄んでいます★
+                    case 0x0E:// 次のベクトルまでペンを移動する特殊コード
                         brsh = true;
                         k += 1;
                         break;
@@ -764,13 +764,13 @@ namespace Cymemex
                     case 0X00:// 終端(2バイト)
                         k += 1;
                         break;
-                    case 0X01:// ペンダウンのベクトル描画コード ★澄んでいます★
+                    case 0X01:// ペンダウンのベクトル描画コード
                         brsh = false; Draw = true;
                         PtS = new List<PointF>();
                         aln(mX, mY);
                         k += 1;
                         break;
-                    case 0X02:// ペンアップのベクトル描画コード ★澄んでいます★
+                    case 0X02:// ペンアップのベクトル描画コード
                         brsh = false;
                         if (Draw) Cl();
                         Draw = false;
@@ -781,7 +781,7 @@ namespace Cymemex
                         brsh = false;
                         k += D2 ? 2 : 3;
                         break;
-                    case 0x08: // X-Yオフセットのベクトル描画コード ★澄んでいます★
+                    case 0x08: // X-Yオフセットのベクトル描画コード
                         k += 1;
                         int X0 = bt[k++];
                         int Y0 = bt[k++];
@@ -790,7 +790,7 @@ namespace Cymemex
                         if (!brsh) { mX += X0 * sc; mY += Y0 * sc; aln(mX, mY); }
                         else brsh = false;
                         break;
-                    case 0x09: // x-yオフセットのオクタント円弧(X2バイト/オクタント円弧描画コード)★澄んでいます★
+                    case 0x09: // x-yオフセットのオクタント円弧(X2バイト/オクタント円弧描画コード)
                         k += 1;
                         int X9 = bt[k++]; int Y9 = bt[k++];
                         while (X9 != 0 || Y9 != 0)
@@ -807,7 +807,7 @@ namespace Cymemex
                             if (!brsh) { mX += d[0]; mY += d[1]; aln(mX, mY); }
                         brsh = false;
                         break;
-                    case 0X0E:// 次のベクトルまでペンを移動する特殊コード  ★澄んでいます★
+                    case 0X0E:// 次のベクトルまでペンを移動する特殊コード
                         brsh = true;
                         k += 1;
                         break;

@@ -396,8 +396,7 @@ namespace Cymemex
                 else
                     return null;
             }
-            var lpt = ls.ToArray();
-            return lpt;
+            return ls.ToArray();
         }
         public static double DrawString(Color3ub Color, string txt, Point2D pt, double H, double A = 0.0, int Alignment = 0, double fz = 1.0)
         {
@@ -658,8 +657,7 @@ namespace Cymemex
         private static char KeyCodeToChar(Keys k)
         {
             int i = MapVirtualKey((uint)k, 2);
-            char c = Convert.ToChar(i);
-            return c;
+            return Convert.ToChar(i);
         }
 
         public static bool isKeyDown(uint Key)
@@ -845,40 +843,40 @@ namespace Cymemex
             {
                 DBLine L = LS[0];
                 LS.RemoveAt(0);
-                Polyline PL = new Polyline(new Point2D[] { (Point2D)L.StartPoint, (Point2D)L.EndPoint });
-                Point2D pt = (Point2D)L.StartPoint;
+                Polyline PL = new Polyline(new Point2D[] { L.StartPoint, L.EndPoint });
+                Point2D pt = L.StartPoint;
                 while (true)
                 {
-                    var tL = LS.FirstOrDefault(m => ((Point2D)m.StartPoint & pt) < 2);
+                    var tL = LS.FirstOrDefault(m => (m.StartPoint & pt) < 2);
                     if (tL == null)
                     {
-                        tL = LS.FirstOrDefault(m => ((Point2D)m.EndPoint & pt) < 2);
+                        tL = LS.FirstOrDefault(m => (m.EndPoint & pt) < 2);
                         if (tL == null)
                             break;
-                        pt = (Point2D)tL.StartPoint;
+                        pt = tL.StartPoint;
                         PL.Insert(0, pt);
                         LS.Remove(tL);
                         continue;
                     }
-                    pt = (Point2D)tL.EndPoint;
+                    pt = tL.EndPoint;
                     PL.Insert(0, pt);
                     LS.Remove(tL);
                 }
-                pt = (Point2D)L.EndPoint;
+                pt = L.EndPoint;
                 while (true)
                 {
-                    var tL = LS.FirstOrDefault(m => ((Point2D)m.StartPoint & pt) < 2);
+                    var tL = LS.FirstOrDefault(m => (m.StartPoint & pt) < 2);
                     if (tL == null)
                     {
-                        tL = LS.FirstOrDefault(m => ((Point2D)m.EndPoint & pt) < 2);
+                        tL = LS.FirstOrDefault(m => (m.EndPoint & pt) < 2);
                         if (tL == null)
                             break;
-                        pt = (Point2D)tL.StartPoint;
+                        pt = tL.StartPoint;
                         PL.AddPoint(pt);
                         LS.Remove(tL);
                         continue;
                     }
-                    pt = (Point2D)tL.EndPoint;
+                    pt = tL.EndPoint;
                     PL.AddPoint(pt);
                     LS.Remove(tL);
                 }
